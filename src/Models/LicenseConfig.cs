@@ -1,0 +1,11 @@
+using System;
+
+namespace MivaLia.Models
+{
+    [Serializable]
+    public class LicenseConfig
+    {
+        public string RegisterCode;
+
+    }
+}

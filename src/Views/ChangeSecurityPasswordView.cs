@@ -1,0 +1,14 @@
+using ZallavoControl.Controls;
+using MivaLia.Utili;
+using ZallaVoGeneralLog.Extension;
+using System.Windows;
+
+namespace MivaLia.Views
+{
+    /// <summary>
+    /// ChangeSecurityPasswordView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChangeSecurityPasswordView : CommonWindow
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using ZallavoControl.Controls;
+using MivaLia.Utili;
+using MivaLia.Utili.Permission;
+using ZallaVoGeneralLog.Extension;
+using System.Windows;
+
+namespace MivaLia.Views
+{
+    /// <summary>
+    /// CheckPasswordDialogView.xaml 的交互逻辑
+    /// </summary>
+    public partial class CheckPasswordDialogView : CommonWindow
+    {
+    }
+}
