@@ -1,0 +1,8 @@
+namespace MivaLia.Core.Data
+{
+    public enum StatusType
+    {
+        OK = 0,
+        Error
+    }
+}

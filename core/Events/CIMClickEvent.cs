@@ -1,0 +1,9 @@
+namespace MivaLia.Core.Events
+{
+    /// <summary>
+    /// The header's CIM entry was clicked.
+    /// </summary>
+    public class CIMClickEvent
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MivaLia.Core.Events
+{
+    public class LockScreenEvent
+    {
+        public bool IsLock { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MivaLia.Core.Interfaces
+{
+    public interface IButton
+    {
+        void TriggerMouseUp(string content);
+
+        void TriggerMouseDown(string content);
+    }
+}

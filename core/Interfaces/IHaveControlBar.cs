@@ -1,0 +1,7 @@
+namespace MivaLia.Core.Interfaces
+{
+    public interface IHaveControlBar
+    {
+        IView ControlBar { get; }
+    }
+}
