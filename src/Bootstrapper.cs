@@ -126,6 +126,8 @@ namespace MivaLia
 
         protected override void OnStart()
         {
+            Stylet.Logging.LogManager.LoggerFactory = name => new MWLogger(name);
+            Stylet.Logging.LogManager.Enabled = true;
             Application.ShutdownMode = ShutdownMode.OnMainWindowClose;
             // Runs before any layout is read. The admin check may end the process, and the updater
             // may replace the layout version, so this order must stay.
@@ -1277,6 +1279,7 @@ namespace MivaLia
             {
                 e.LogErrorWrite("MivaLia", e.Source, "", e.Message);
             }
+            CheckLicense();
         }
 
         /// <summary>

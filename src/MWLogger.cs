@@ -28,11 +28,11 @@ namespace MivaLia
         }
 
         /// <summary>
-        /// Only the exception's Message is written; the stack trace is not.
+        /// Only the exception's Message (else the message) is written; the stack trace is not.
         /// </summary>
         public void Error(Exception exception, string message = null)
         {
-            LogManagerExtension.LogErrorWrite(exception.Message, "MivaLia");
+            LogManagerExtension.LogErrorWrite(exception?.Message ?? message, "MivaLia");
         }
     }
 }

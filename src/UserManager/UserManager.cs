@@ -1,4 +1,3 @@
-using MivaLia.Core;
 using MivaLia.Core.Events;
 using MivaLia.Core.Interfaces;
 using MivaLia.Database;
@@ -414,7 +413,7 @@ namespace MivaLia.UserManager
             table = SqliteHelper.GetDataTable("SELECT COUNT(*) FROM Control__Role_Right WHERE ControlID = " + SqliteHelper.GetSingleQuotesString(id) + " AND RoleId = " + roleid);
             if (table != null)
             {
-                if (table.Rows.Count > 0)
+                if ((long)table.Rows[0][0] > 0)
                 {
                     SqliteHelper.ExecuteNonQuery("Update Control__Role_Right SET IsVisible = @IsVisible, IsEnable = @IsEnable " +
                                                                                 " WHERE ControlID = @ControlID AND RoleId = @RoleID",

@@ -1,7 +1,6 @@
 using System;
 using Stylet;
 using StyletIoC;
-using ZallavoControl.Utility;
 using System.Windows;
 using MivaLia.Core.Interfaces;
 using MivaLia.Core.Base;

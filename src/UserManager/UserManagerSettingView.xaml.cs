@@ -1,6 +1,5 @@
 using MivaLia.UserManager.ViewModels;
 using MivaLia.UserManager.Views;
-using ZallavoControl.Views;
 using System.Windows.Controls;
 
 namespace MivaLia.UserManager

@@ -3,7 +3,6 @@ using ZallavoControl.Tools;
 using MivaLia.Common;
 using MivaLia.Core.Interfaces;
 using MivaLia.Core.Tools;
-using MivaLia.ShowMessageBoxHelper;
 using MivaLia.ViewModels;
 using Stylet;
 using StyletIoC;
@@ -11,7 +10,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using MivaLia.Core.Enums;
 using MivaLia.Models;
 using System.Media;
 

@@ -1,6 +1,5 @@
 using ZallavoControl.Language;
 using MivaLia.Core.Base;
-using MivaLia.Core.Base.MwSetting;
 using MivaLia.Core.Interfaces;
 using MivaLia.ViewModels;
 using Stylet;

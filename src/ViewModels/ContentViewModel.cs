@@ -12,7 +12,6 @@ using MivaLia.Common;
 using MivaLia.Core.Common;
 using MivaLia.Core.Interfaces;
 using MivaLia.Core.Layout;
-using MivaLia.Core.UI.Common;
 using MivaLia.Fake;
 using MivaLia.Interfaces;
 using MivaLia.Layout;

@@ -1,17 +1,13 @@
 using MivaLia.Common;
 using MivaLia.Core.Attributes;
 using MivaLia.Core.Common;
-using MivaLia.Core.Enum;
 using MivaLia.Core.Events;
 using MivaLia.Core.Interfaces;
-using MivaLia.Core.Services.EventService;
 using MivaLia.Core.Tools;
-using MivaLia.Core.ViewModels;
 using MivaLia.Events;
 using MivaLia.Layout;
 using ZallaVoGeneralLog.Extension;
 using MivaLia.UserManager.ViewModels;
-using MivaLia.HeaderCenter.ViewModels;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -27,7 +23,6 @@ using Stylet;
 using StyletIoC;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MivaLia.ExternalSoftwareManager.ViewModels;
 using MessageBox = ZallavoControl.Controls.MessageBox;
 
 namespace MivaLia.ViewModels

@@ -1,5 +1,4 @@
 using MivaLia.Common;
-using MivaLia.Core;
 using MivaLia.Core.Interfaces;
 using MivaLia.Core.Models;
 using MivaLia.Views;

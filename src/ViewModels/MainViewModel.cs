@@ -14,7 +14,6 @@ using System.Windows.Resources;
 using System.Windows;
 using MivaLia.Core.Events;
 using MivaLia.Events;
-using MivaLia.Forms;
 using static ZallaVoGeneralLog.Extension.LogManagerExtension;
 using System.Text.RegularExpressions;
 
@@ -435,6 +434,8 @@ namespace MivaLia.ViewModels
 
             // The menu must be built before routing, because Jump looks up pages in MainMenuItems.
             LayoutMenu(p);
+            // Menu item paths are made from the page names LayoutMenu has just set.
+            if (p != null) ly.Body.Pages.Init();
 
             if (string.IsNullOrEmpty(CommonInfo.PageName))
             {
@@ -546,6 +547,7 @@ namespace MivaLia.ViewModels
 
             // The menu is rebuilt so page and item names pick up the new language.
             LayoutMenu(p);
+            if (p != null) ly.Body.Pages.Init();
         } 
 
 

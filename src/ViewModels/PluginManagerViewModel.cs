@@ -2,10 +2,7 @@ using ZallavoControl.Controls;
 using ZallavoControl.Language;
 using ZallavoControl.Tools;
 using MivaLia.Common;
-using MivaLia.Core.Enums;
-using MivaLia.Core.Helper;
 using MivaLia.Core.Interfaces;
-using MivaLia.Core.Plugin;
 using MivaLia.Models;
 using Stylet;
 using System.Collections.Generic;
@@ -63,7 +60,7 @@ namespace MivaLia.ViewModels
             // nothing.
             if (PluginList != null)
             {
-                bool result = XmlHelper.Serialize(PluginList, pluginPath);
+                bool result = XmlHelper.Serialize(new List<PluginModel>(PluginList), pluginPath);
                 if (result)
                 {
                     MessageBox.Show("保存成功");
@@ -79,7 +76,9 @@ namespace MivaLia.ViewModels
           
             if (File.Exists(pluginPath))
             {
-                PluginList = XmlHelper.Deserialize<BindableCollection<PluginModel>>(pluginPath);
+                pluginDeserializeList = XmlHelper.Deserialize<List<PluginModel>>(pluginPath);
+                if (pluginDeserializeList != null)
+                    PluginList = new BindableCollection<PluginModel>(pluginDeserializeList);
             }
 
         }

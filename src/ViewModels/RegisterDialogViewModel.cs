@@ -65,7 +65,9 @@ namespace MivaLia.ViewModels
         public void Cancel()
         {
             // Cancelling registration ends the whole process rather than closing the dialog;
-            // Environment.Exit follows Shutdown so the process stops immediately.
+            // Environment.Exit follows Shutdown so the process stops immediately; it skips OnExit, so
+            // winlogon, suspended by the system settings applied before the licence gate, is resumed here.
+            IoC.Get<Common.ProjectManager>().ResumeWinLogon();
             App.Current.Shutdown();
             Environment.Exit(0);
         }

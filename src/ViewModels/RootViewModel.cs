@@ -14,6 +14,7 @@ namespace MivaLia.ViewModels
     {
         public RootViewModel(LoginViewModel loginViewModel, IEventAggregator eventAggregator)
         {
+            DisplayName = IoC.Get<MivaLia.Common.CommonInfo>().Title;
             _loginViewModel = loginViewModel;
             ActivateItem(loginViewModel);
             eventAggregator.Subscribe(this);

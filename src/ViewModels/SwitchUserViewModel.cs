@@ -1,11 +1,7 @@
 using ZallavoControl.Language;
-using MivaLia.ChangePassWordWindow;
 using MivaLia.Common;
-using MivaLia.Core.Enums;
-using MivaLia.Core.Helper;
 using MivaLia.Core.Interfaces;
 using MivaLia.Models;
-using MivaLia.ShowMessageBoxHelper;
 using MivaLia.ViewModels;
 using MivaLia.Views;
 using Stylet;

@@ -1,5 +1,4 @@
 using ZallavoControl.Language;
-using MivaLia.ChangePassWordWindow;
 using MivaLia.Common;
 using MivaLia.Models;
 using Stylet;
@@ -113,9 +112,8 @@ namespace MivaLia.ViewModels
             {
                 if (_disableCtrlWithCtrlZ == value)
                     return;
-                // This toggle does not call UpdateDisableAll, so changing it alone leaves
-                // DisableAll unchanged until another toggle or reload recalculates it.
                 SetAndNotify(ref _disableCtrlWithCtrlZ, value);
+                UpdateDisableAll();
                 OnPropertyChanged(nameof(DisableCtrlWithCtrlZ));
             }
         }
@@ -298,9 +296,8 @@ namespace MivaLia.ViewModels
 
         public void ChangeSecurityPassword()
         {
-            // Opens the password dialog non-modally, so NewPassword is read straight away, before
-            // the user has confirmed anything; it may still be null or an earlier value.
-            windowManager.ShowWindow(ChangeSecurityPasswordVM, this);
+            // Modal: NewPassword is read once the dialog has closed.
+            windowManager.ShowDialog(ChangeSecurityPasswordVM, this);
             SecurityPassword = ChangeSecurityPasswordVM.NewPassword;
         }
 

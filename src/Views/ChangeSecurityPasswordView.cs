@@ -1,5 +1,4 @@
 using ZallavoControl.Controls;
-using MivaLia.Utili;
 using ZallaVoGeneralLog.Extension;
 using System.Windows;
 

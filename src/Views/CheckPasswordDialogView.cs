@@ -1,6 +1,4 @@
 using ZallavoControl.Controls;
-using MivaLia.Utili;
-using MivaLia.Utili.Permission;
 using ZallaVoGeneralLog.Extension;
 using System.Windows;
 

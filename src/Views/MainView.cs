@@ -1,5 +1,3 @@
-using MivaLia.Utili;
-using MivaLia.Utili.ToolBox;
 using System.Windows.Controls;
 using System.Windows.Input;
 

@@ -1,13 +1,8 @@
-using MivaLia.Converter;
-using MivaLia.Core;
 using MivaLia.Core.Data;
 using MivaLia.Core.Events;
 using MivaLia.Core.Interfaces;
-using MivaLia.Core.Utility;
 using MivaLia.Interfaces;
 using MivaLia.Models;
-using MivaLia.Utility;
-using ZallaVoGeneralLog;
 using System.IO.Compression;
 using System.Windows;
 using System.Windows.Controls;

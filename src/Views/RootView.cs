@@ -1,6 +1,4 @@
 using ZallavoControl.Controls;
-using MivaLia.Utili;
-using MivaLia.Utili.MenusTree;
 using MivaLia.ViewModels;
 
 using System;

@@ -1,6 +1,4 @@
-using MivaLia.Core.Dialogs;
 using MivaLia.Core.Interfaces;
-using MivaLia.Core.SerializableModels;
 using MivaLia.Core.Tools;
 using ZallavoControl.Language;
 using Stylet;

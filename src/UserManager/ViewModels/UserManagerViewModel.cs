@@ -297,9 +297,9 @@ namespace MivaLia.UserManager.ViewModels
                         {
                             if (it.RowState != DataRowState.Deleted)
                             {
-                                if (it[5].ToString() != "")
+                                if (it[user_CardNo].ToString() != "")
                                 {
-                                    if (it[5].ToString() == newStr)
+                                    if (it[user_CardNo].ToString() == newStr)
                                     {
                                         flag = true;
                                     }
@@ -454,7 +454,7 @@ namespace MivaLia.UserManager.ViewModels
             ChangePasswordVM.UserName = SelectedUserName;
             ChangePasswordVM.OldPassword = changepwUser[user_Password].ToString();
             ChangePasswordVM.IsCheckOldPassword = (selectedRoleLevel == adminRoleLevel);
-            windowManager.ShowWindow(ChangePasswordVM);
+            windowManager.ShowDialog(ChangePasswordVM);
             changepwUser[user_Password] = ChangePasswordVM.NewPassword;
         }
 

@@ -1,7 +1,6 @@
 using MivaLia.Core.Interfaces;
 using MivaLia.UserManager.ViewModels;
 using ZallavoControl.Controls;
-using ZallavoControl.Views;
 using System.Windows.Controls;
 
 namespace MivaLia.UserManager.Views

@@ -1,10 +1,8 @@
 using MivaLia.Core.Interfaces;
 using MivaLia.UserManager.ViewModels;
-using ZallavoControl.Views;
 using System.Windows;
 using System.Windows.Controls;
 using ZallavoControl.Controls;
-using ZallavoControl.Utility.WpfExtensions;
 
 namespace MivaLia.UserManager.Views
 {
