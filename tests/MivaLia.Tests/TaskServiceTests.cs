@@ -1,0 +1,69 @@
+using MivaLia.Common;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace MivaLia.Tests
+{
+    public class TaskServiceTests
+    {
+        private readonly TaskService service = new TaskService();
+
+        [Fact]
+        public void TaskRunsCallsBackAndIsForgotten()
+        {
+            bool ran = false;
+            var done = new ManualResetEventSlim();
+            service.CreateTask("job", () => ran = true, new CancellationTokenSource(), done.Set);
+            Assert.True(done.Wait(5000));
+            Assert.True(ran);
+            Assert.Throws<NotFoundTaskException>(() => service.GetTaskStatus("job"));
+            Assert.Throws<NotFoundTaskException>(() => service.GetTaskStatus("never"));
+        }
+
+        [Fact]
+        public void SecondTaskUnderARunningNameDoesNotRunUntilTheFirstEnds()
+        {
+            var started = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            bool second = false;
+            Task first = service.CreateTask("job", () => { started.Set(); release.Wait(); }, new CancellationTokenSource());
+            Assert.True(started.Wait(5000));
+            Assert.Equal(TaskStatus.Running, service.GetTaskStatus("job"));
+            service.CreateTask("job", () => second = true, new CancellationTokenSource()).Wait();
+            Assert.False(second);
+            release.Set();
+            first.Wait();
+            service.CreateTask("job", () => second = true, new CancellationTokenSource()).Wait();
+            Assert.True(second);
+        }
+
+        [Fact]
+        public void WaitWithTimeout()
+        {
+            var release = new ManualResetEventSlim();
+            service.CreateTask("job", () => release.Wait(), new CancellationTokenSource());
+            Assert.False(service.Wait("job", 50));
+            release.Set();
+            Assert.True(service.Wait("job", 5000));
+            Assert.False(service.Wait("never", 0));
+        }
+
+        [Fact]
+        public void CancelOneTaskOrAllUnfinished()
+        {
+            var a = new CancellationTokenSource();
+            var b = new CancellationTokenSource();
+            Task taskA = service.CreateTask("a", () => { a.Token.WaitHandle.WaitOne(); a.Token.ThrowIfCancellationRequested(); }, a);
+            Task taskB = service.CreateTask("b", () => { b.Token.WaitHandle.WaitOne(); b.Token.ThrowIfCancellationRequested(); }, b);
+            service.CancelTask("a");
+            Assert.Throws<AggregateException>(() => taskA.Wait(5000));
+            Assert.True(taskA.IsCanceled);
+            Assert.False(taskB.IsCompleted);
+            service.CancelAllUnfinishedTask();
+            Assert.Throws<AggregateException>(() => taskB.Wait(5000));
+            Assert.True(taskB.IsCanceled);
+        }
+    }
+}
