@@ -71,7 +71,7 @@ namespace MivaLia.ViewModels
                 NotifyOfPropertyChange();
                 if(headerItems != null)
                 {
-                    IsShowExit = !headerItems.Exists(item => item.Id == "HideExit");
+                    IsShowExit = !headerItems.Exists(item => item.Id == "HideExit") && value;
                 }
             }
         }
@@ -691,9 +691,9 @@ namespace MivaLia.ViewModels
                 IsAdmin = userManager.CurrentRoleLevel <= 0;
                 if (headerItems != null)
                 {
-                    // Setting IsAdmin above already recomputes IsShowExit when the value changes.
-                    // This line repeats it so the reset happens even when the admin flag is
-                    // unchanged.
+                    // Setting IsAdmin above already recomputes IsShowExit, admin mask included, when
+                    // the value changes. This line repeats the layout part so the reset happens even
+                    // when the admin flag is unchanged; the next line applies the mask.
                     IsShowExit = !headerItems.Exists(item => item.Id == "HideExit");
                 }
                 IsShowExit &= IsAdmin;
@@ -710,9 +710,8 @@ namespace MivaLia.ViewModels
                             IsShowSet = message.IsShow;
                             break;
                         case MenuNameEnum.CanAdmin:
-                            // Setting IsAdmin false here also resets IsShowExit through its
-                            // setter, without the admin mask. A later CanQuit in the same list is
-                            // what narrows it again.
+                            // Setting IsAdmin false here also turns IsShowExit off through its
+                            // setter, since Exit is offered only to admins.
                             IsAdmin &= message.IsShow;
                             break;
                         case MenuNameEnum.CanSwitchUser:

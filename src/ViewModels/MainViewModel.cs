@@ -480,6 +480,7 @@ namespace MivaLia.ViewModels
                         {
 
                             m.Name = m.LangName.GetMessage();
+                            foreach (var c in m.Children) c.Name = c.LangName.GetMessage();
                             items.Add(m);
                         }
 

@@ -176,9 +176,9 @@ namespace MivaLia.UserManager.ViewModels
                 }
                 userManager.ChangePassword(UserName, OldPassword, NewPassword);
 
-                // The dialog closes only after a successful change call. Every error path leaves
-                // it open.
-                RequestClose();
+                // The dialog closes with a result of true only after a successful change call.
+                // Every error path leaves it open.
+                RequestClose(true);
             }
         }
 

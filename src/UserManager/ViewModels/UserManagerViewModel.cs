@@ -454,8 +454,8 @@ namespace MivaLia.UserManager.ViewModels
             ChangePasswordVM.UserName = SelectedUserName;
             ChangePasswordVM.OldPassword = changepwUser[user_Password].ToString();
             ChangePasswordVM.IsCheckOldPassword = (selectedRoleLevel == adminRoleLevel);
-            windowManager.ShowDialog(ChangePasswordVM);
-            changepwUser[user_Password] = ChangePasswordVM.NewPassword;
+            if (windowManager.ShowDialog(ChangePasswordVM) == true)
+                changepwUser[user_Password] = ChangePasswordVM.NewPassword;
         }
 
         //查看密码
