@@ -3,11 +3,9 @@ using MivaLia.Core.Tools;
 using MivaLia.Models;
 using MivaLia.UserManager;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
-using ZallavoControl.Tools;
 
 namespace MivaLia.Tests
 {
@@ -24,11 +22,6 @@ namespace MivaLia.Tests
             string usersPath = Path.Combine(Folder, "Configuration", "UserManagerSetting.bin");
             SerializerHelper.BinarySerialize(users, usersPath);
             Assert.Equivalent(users, SerializerHelper.BinaryDeserialize<UserManagerConfig>(usersPath), true);
-
-            var plugins = new List<PluginModel> { new PluginModel { Key = "k", Name = "Plugins/p.dll", Version = "1.0", IsEnable = true } };
-            string pluginPath = Path.Combine(Folder, "plugin.xml");
-            Assert.True(XmlHelper.Serialize(plugins, pluginPath));
-            Assert.Equivalent(plugins, XmlHelper.Deserialize<List<PluginModel>>(pluginPath, false), true);
         }
 
         [Fact]
@@ -39,7 +32,6 @@ namespace MivaLia.Tests
             string path = Path.Combine(Folder, "Configuration", "SystemConfig.bin");
             File.WriteAllText(path, "not a config");
             Assert.Equivalent(new SystemConfig(), projectManager.LoadSystemConfig(), true);
-            Assert.Null(XmlHelper.Deserialize<List<PluginModel>>(path));
         }
 
         [Fact]

@@ -45,7 +45,8 @@ namespace MivaLia.Tests
             var release = new ManualResetEventSlim();
             service.CreateTask("job", () => release.Wait(), new CancellationTokenSource());
             Assert.False(service.Wait("job", 50));
-            release.Set();
+            // Released once this wait has begun: an ended job's name is dropped and no longer waited on.
+            Task.Delay(200).ContinueWith(_ => release.Set());
             Assert.True(service.Wait("job", 5000));
             Assert.False(service.Wait("never", 0));
         }

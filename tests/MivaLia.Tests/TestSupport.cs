@@ -37,8 +37,9 @@ namespace MivaLia.Tests
         }
 
         /// <summary>
-        /// The user manager as the program joins it: built by the container, the login screen lists the users
-        /// (GetAllUsers, which loads them), then the module's settings page loads and applies its config.
+        /// The user manager as the program joins it: built here with the test's event aggregator and set as the
+        /// container's only service, the login screen lists the users (GetAllUsers, which loads them), then the
+        /// module's settings page loads and applies its config.
         /// </summary>
         protected MivaLia.UserManager.UserManager StartUserManager()
         {
