@@ -81,9 +81,10 @@ namespace MivaLia.UserManager
                 logger.Error(null, "GetLastInputInfo执行失败！");
                 return;
             }
-            // Both counts are milliseconds since boot; for example 300000 ms idle gives 5.0
-            // minutes, which meets the default limit of 5.
-            double idleMinutes = (Environment.TickCount - mLastInputInfo.dwTime) / 1000.00 / 60.00;
+            // Both counts are milliseconds since boot, kept in 32 bits; the unsigned difference
+            // stays right when they wrap. For example 300000 ms idle gives 5.0 minutes, which
+            // meets the default limit of 5.
+            double idleMinutes = unchecked((uint)Environment.TickCount - mLastInputInfo.dwTime) / 1000.00 / 60.00;
             if (idleMinutes >= AutoLogoutCount)
             {
                 IUserManager service = IoC.Get<IUserManager>();
@@ -91,16 +92,21 @@ namespace MivaLia.UserManager
                 // while the idle limit is exceeded.
                 if (service.IsEnableSwitchUser)
                 {
-                    service.VisitorLogin();
-                    foreach (Window item in Application.Current.Windows)
+                    // The timer raises this on a thread-pool thread; the sign-in's handlers and the
+                    // windows belong to the UI thread.
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
-                        // Every window except the root shell is closed so no extra view stays open
-                        // for the guest user.
-                        if (item.GetType() != typeof(MivaLia.Views.RootView))
+                        service.VisitorLogin();
+                        foreach (Window item in Application.Current.Windows)
                         {
-                            item.Close();
+                            // Every window except the root shell is closed so no extra view stays
+                            // open for the guest user.
+                            if (item.GetType() != typeof(MivaLia.Views.RootView))
+                            {
+                                item.Close();
+                            }
                         }
-                    }
+                    });
                     logger.Info("超过{0}分钟未操作，进入操作员模式。", AutoLogoutCount);
                 }
             }

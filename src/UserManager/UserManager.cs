@@ -442,7 +442,7 @@ namespace MivaLia.UserManager
         /// <returns></returns>
         public bool DeleteControlRight(string id, int roleid, Func<bool> canDelete = null)
         {
-            if (string.IsNullOrEmpty(id) || (canDelete == null && !isAdmin))
+            if (string.IsNullOrEmpty(id) || ((canDelete == null || !canDelete()) && !isAdmin))
             {
                 return false;
             }
@@ -535,7 +535,7 @@ namespace MivaLia.UserManager
         public bool ChangePassword(string name, string oldpw, string newpw)
         {
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(oldpw) || string.IsNullOrEmpty(newpw)) return false;
-            if (oldpw == newpw) return true;
+            if (oldpw == newpw) return CheckPassword(name, oldpw);
             DataTable dataTable = SqliteHelper.GetDataTable("SELECT Name, Password FROM User WHERE Name = " + SqliteHelper.GetSingleQuotesString(name));
             User userInfo = CommonHelper.TableToListModel<User>(dataTable).FirstOrDefault();
             if (userInfo != null)

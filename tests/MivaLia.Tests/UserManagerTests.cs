@@ -132,6 +132,12 @@ namespace MivaLia.Tests
             manager.Login("Engineer", "000");
             Assert.False(manager.SetControlRight("Start", 2, false, false));
             Assert.True(manager.GetControlIsEnabled("Start", 2));
+            manager.Login("Admin", "000");
+            manager.SetControlRight("Start", 2, false, false);
+            manager.Login("Engineer", "000");
+            // A non-admin deletes a right only when the caller's own check allows it.
+            Assert.False(manager.DeleteControlRight("Start", 2, () => false));
+            Assert.NotNull(manager.GetRightById("Start", 2));
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace MivaLia.UserManager.ViewModels
             {
                 if (string.Equals(_inputInfo, value, StringComparison.Ordinal))
                     return;
-                if (!string.IsNullOrEmpty(_inputInfo) && _inputInfo != value && !string.IsNullOrEmpty(SelectedUserName))
+                if (!string.IsNullOrEmpty(value) && _inputInfo != value && !string.IsNullOrEmpty(SelectedUserName))
                 {
                     SetCardNoAction(value);
                 }
@@ -472,7 +472,7 @@ namespace MivaLia.UserManager.ViewModels
                 tempUserInfos.PrimaryKey = new DataColumn[] { tempUserInfos.Columns[user_Name] };
                 tempUserInfos.AcceptChanges();
             }
-            var showUser = tempUserInfos.Rows.Find(SelectedUserName);
+            var showUser = tempUserInfos?.Rows.Find(SelectedUserName);
             if (showUser == null)
             {
                 return;
@@ -489,20 +489,19 @@ namespace MivaLia.UserManager.ViewModels
                 RequestClose();
                 return;
             }
-            while (changes.Rows.Count > 0 && changes.Rows[0].RowState == DataRowState.Modified)
+            // Every modified row, wherever it stands, is saved in one pass; backwards, so removing a
+            // saved row skips none. A row that fails to save stays, and the switch below ignores it.
+            for (int i = changes.Rows.Count - 1; i >= 0; i--)
             {
-                for (int i = 0; i < changes.Rows.Count; i++)
+                var modifyRow = changes.Rows[i];
+                if (modifyRow.RowState == DataRowState.Modified)
                 {
-                    var modifyRow = changes.Rows[i];
-                    if (modifyRow.RowState == DataRowState.Modified)
-                    {
-                        string newPassword = modifyRow[user_Password, DataRowVersion.Original] == modifyRow[user_Password, DataRowVersion.Current] ? null
-                            : modifyRow[user_Password, DataRowVersion.Current].ToString();
-                        var rlt = userManager.SetUserInfo(modifyRow[user_Name, DataRowVersion.Original].ToString(),
-                            modifyRow[user_Name, DataRowVersion.Current].ToString(), newPassword, (int)modifyRow[user_Role], modifyRow[user_CardNo].ToString());
-                        if (rlt)
-                            changes.Rows.Remove(modifyRow);
-                    }
+                    string newPassword = modifyRow[user_Password, DataRowVersion.Original] == modifyRow[user_Password, DataRowVersion.Current] ? null
+                        : modifyRow[user_Password, DataRowVersion.Current].ToString();
+                    var rlt = userManager.SetUserInfo(modifyRow[user_Name, DataRowVersion.Original].ToString(),
+                        modifyRow[user_Name, DataRowVersion.Current].ToString(), newPassword, (int)modifyRow[user_Role], modifyRow[user_CardNo].ToString());
+                    if (rlt)
+                        changes.Rows.Remove(modifyRow);
                 }
             }
             foreach (DataRow item in changes.Rows)
