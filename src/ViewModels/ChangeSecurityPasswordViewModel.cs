@@ -191,7 +191,7 @@ namespace MivaLia.ViewModels
                 // The new password is written directly into the shared config object; it is saved
                 // only by whatever later persists that config.
                 this.commonInfo.SystemConfig.SecurityPassword = NewPassword;
-                RequestClose();
+                RequestClose(true);
             }
         }
 

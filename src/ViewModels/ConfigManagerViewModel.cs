@@ -61,11 +61,12 @@ namespace MivaLia.ViewModels
 
             // Apply and Cancel act only on the active page, which must expose SaveAndApplyConfig
             // and LoadConfig; they are called at run time, and an active page lacking them throws.
+            // With no page at all (no system page and no module settings), nothing is called.
             object settingVM = ActiveItem;
 
             //mw kernel setting
             dynamic settingObj = settingVM;
-            settingObj.SaveAndApplyConfig();
+            settingObj?.SaveAndApplyConfig();
 
             this.RequestClose();
         }
@@ -79,7 +80,7 @@ namespace MivaLia.ViewModels
             dynamic settingObj = settingVM;
             // Cancel reloads the active page from the stored config so unsaved edits are discarded
             // before closing.
-            settingObj.LoadConfig();
+            settingObj?.LoadConfig();
 
             this.RequestClose();
         }

@@ -29,6 +29,8 @@ namespace MivaLia.ViewModels
         private bool hasMenu;
         private Page selectedPage;
         private IView controlBar;
+        // The star handlers given to parameter pages, one pair a view name: ParameterChanged, ValueAccepted.
+        private readonly Dictionary<string, EventHandler[]> parameterHandlers = new Dictionary<string, EventHandler[]>();
         #endregion
 
         #region Property
@@ -158,7 +160,8 @@ namespace MivaLia.ViewModels
                         // missing, hidden or has no target. If that item has children, its first
                         // child is selected instead.
                         var menuitem = menu.Items.FirstOrDefault(t => t.IsVisible);//第一个是可以被B_权限控制的Item
-                        var firstmenuitem = menuitem.Children.Count == 0 ? menuitem : menuitem.Children.First();
+                        // With every item hidden there is none, and the page's own target is shown.
+                        var firstmenuitem = menuitem == null || menuitem.Children.Count == 0 ? menuitem : menuitem.Children.First();
                         menu.SelectedMenuItem =firstmenuitem;
                     }
                     else
@@ -196,7 +199,7 @@ namespace MivaLia.ViewModels
                         }
                     }
                     // An item with no target of its own shows the page's target instead.
-                    if (string.IsNullOrEmpty(menu.SelectedMenuItem.Target))
+                    if (string.IsNullOrEmpty(menu.SelectedMenuItem?.Target))
                     {
                         this.SwitchToView(this.SelectedPage.Target);
                     }
@@ -241,7 +244,7 @@ namespace MivaLia.ViewModels
                 IView iview;
                 try
                 {
-                    if (this.HasMenu && !string.IsNullOrEmpty(this.SelectedPage.Menu.SelectedMenuItem.ControlBarTarget))
+                    if (this.HasMenu && !string.IsNullOrEmpty(this.SelectedPage.Menu.SelectedMenuItem?.ControlBarTarget))
                     {
                         iview = IoC.Get<IView>(this.SelectedPage.Menu.SelectedMenuItem.ControlBarTarget);
                     }
@@ -433,10 +436,14 @@ namespace MivaLia.ViewModels
                         {
                             // ParameterChanged stars this view's menu entries and pages.
                             // ValueAccepted passes false to clear the star again.
-                            pp.ParameterHelper.ParameterChanged -= (o, e) => ParameterChanged(viewname);
-                            pp.ParameterHelper.ParameterChanged += (o, e) => ParameterChanged(viewname);
-                            pp.ParameterHelper.ValueAccepted -= (o, e) => ParameterChanged(viewname, false);
-                            pp.ParameterHelper.ValueAccepted += (o, e) => ParameterChanged(viewname, false);
+                            // The handlers are made once a view name, so detaching removes the
+                            // ones attached on an earlier switch.
+                            if (!parameterHandlers.TryGetValue(viewname, out EventHandler[] handlers))
+                                parameterHandlers[viewname] = handlers = new EventHandler[] { (o, e) => ParameterChanged(viewname), (o, e) => ParameterChanged(viewname, false) };
+                            pp.ParameterHelper.ParameterChanged -= handlers[0];
+                            pp.ParameterHelper.ParameterChanged += handlers[0];
+                            pp.ParameterHelper.ValueAccepted -= handlers[1];
+                            pp.ParameterHelper.ValueAccepted += handlers[1];
                         }
                     }
                     // Activation comes before IsEnabled is set; a page whose View is still null is

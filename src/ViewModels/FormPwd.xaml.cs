@@ -78,9 +78,8 @@ namespace MivaLia.ViewModels
 
         public void Confirm()
         {
-            // Checks the typed password against UserName, which may have been edited in the
-            // dialog.
-            var password = IoC.Get<IUserManager>().CheckPassword(UserName, Password);
+            // Checks the typed password against the signed-in user, whatever the name field holds.
+            var password = IoC.Get<IUserManager>().CheckPassword(IoC.Get<IUserManager>().CurrentUserName, Password);
             DialogResult = password;
 
             RequestClose(password);

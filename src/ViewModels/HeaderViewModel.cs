@@ -317,9 +317,7 @@ namespace MivaLia.ViewModels
                     int build = int.Parse(match.Groups[3].Value);
                     SoftVersion = $"{major}.{minor}.{build}";
                 }
-                // This reads Header.Children directly, so a null Header throws here even though
-                // the two lines above guard it with "?.".
-                if (Infos.Layout.Header.Children != null)
+                if (headerItems != null)
                 {
                     // Header items act as flags by Id. "EMO" turns the emergency stop on, and each
                     // "Hide..." Id turns its entry off. Entries missing from the list keep their
@@ -553,7 +551,7 @@ namespace MivaLia.ViewModels
             {
                 // A missing key makes OpenSubKey return null. The resulting exception is caught,
                 // and the method reports the viewer as not installed.
-                var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Zallavo\\LoggerViewer");
+                using var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Zallavo\\LoggerViewer");
                 loggerViewerPath = key.GetValue("Path")?.ToString();
                 return !string.IsNullOrEmpty(loggerViewerPath);
             }

@@ -155,6 +155,10 @@ namespace MivaLia.ViewModels
                     case 10:
                     case 17:// Ctrl
                     case 18:// Alt
+                    case 162:// left Ctrl, as the low-level hook reports it
+                    case 163:// right Ctrl
+                    case 164:// left Alt
+                    case 165:// right Alt
                     case 27:// esc
                     case 46:// Del
                     case 91:

@@ -437,18 +437,22 @@ namespace MivaLia.ViewModels
             // Menu item paths are made from the page names LayoutMenu has just set.
             if (p != null) ly.Body.Pages.Init();
 
-            if (string.IsNullOrEmpty(CommonInfo.PageName))
+            // A body with no pages has nothing to select or route to.
+            if (p != null && p.Count > 0)
             {
-                // FirstPage also sets PageName from its own LangName.
-                FirstPage = SelectedPage = p[0];
-            }
-            else
-            {
-                // 如果有登入路由登入
-                FirstPage = p[0];
-                // Page names are translated text. The stored page key is translated first, so it
-                // matches Name values set by LayoutMenu.
-                Jump("/" + CommonInfo.PageName.GetMessage());
+                if (string.IsNullOrEmpty(CommonInfo.PageName))
+                {
+                    // FirstPage also sets PageName from its own LangName.
+                    FirstPage = SelectedPage = p[0];
+                }
+                else
+                {
+                    // 如果有登入路由登入
+                    FirstPage = p[0];
+                    // Page names are translated text. The stored page key is translated first, so
+                    // it matches Name values set by LayoutMenu.
+                    Jump("/" + CommonInfo.PageName.GetMessage());
+                }
             }
             // Subscription happens last, so events published while the constructor runs are not
             // handled here. A null layout returns early and never subscribes.
@@ -625,6 +629,8 @@ namespace MivaLia.ViewModels
         }
         public void InvokeMethod(Object obj, string name, params object[] args)
         {
+            // A page that could not be resolved has nothing to invoke.
+            if (obj == null) return;
             Type type = obj.GetType();
             // This checks by name only, across every public member. A property named BeforePush or
             // Pushed would also pass the check, because GetProperty is among the binding flags.
@@ -765,7 +771,7 @@ namespace MivaLia.ViewModels
                     "/".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 var page =
-                    MainMenuItems.FirstOrDefault(p => p.Name == arr[0]);
+                    MainMenuItems?.FirstOrDefault(p => p.Name == arr[0]);
 
                 if (page != null)
                 {

@@ -193,6 +193,7 @@ namespace MivaLia.ViewModels
         public void LoadConfig()
         {
             var config = projectManager.LoadSystemConfig();
+            orignConfig = config;
 
             // Recalculation is suppressed while fields are loaded one by one, then done once at
             // the end so DisableAll reflects the full loaded state.
@@ -296,9 +297,9 @@ namespace MivaLia.ViewModels
 
         public void ChangeSecurityPassword()
         {
-            // Modal: NewPassword is read once the dialog has closed.
-            windowManager.ShowDialog(ChangeSecurityPasswordVM, this);
-            SecurityPassword = ChangeSecurityPasswordVM.NewPassword;
+            // Modal: NewPassword is read once the dialog has closed, and only when it was confirmed.
+            if (windowManager.ShowDialog(ChangeSecurityPasswordVM, this) == true)
+                SecurityPassword = ChangeSecurityPasswordVM.NewPassword;
         }
 
         #endregion
