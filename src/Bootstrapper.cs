@@ -240,7 +240,7 @@ namespace MivaLia
             var sqlFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update.sql");
             if (!File.Exists(sqlFile))
                 return;
-            StreamReader sr = new StreamReader(sqlFile, System.Text.Encoding.Default);
+            using StreamReader sr = new StreamReader(sqlFile, System.Text.Encoding.Default);
             string sql = "";
             // Update.sql is read one line at a time. Each non-empty line is sent as its own
             // statement, so a statement must not span lines. Lines that are exactly "GO" or "go"
@@ -257,8 +257,8 @@ namespace MivaLia
             }
             sr.Close();
             // The script is deleted after it runs, so it is applied only once. If a statement
-            // throws, the method exits before this delete, and the whole script runs again on the
-            // next start.
+            // throws, the file is closed and the method exits before this delete, and the whole
+            // script runs again on the next start.
             File.Delete(sqlFile);
         }
 
@@ -402,7 +402,7 @@ namespace MivaLia
             }
             catch (Exception ex)
             {
-                Console.WriteLine("启动进程时发生错误：" + ex.Message);
+                MessageBox.Show("启动进程时发生错误：" + ex.Message);
             }
         }
 
@@ -577,7 +577,7 @@ namespace MivaLia
                         // Reflection is used because IOParam's type is only known at run time. A
                         // missing IOName property throws here and ends up in the catch below.
                         var tipName = z.GetProperty("IOName").GetValue(val);
-                        if (!string.IsNullOrEmpty(tipName.ToString()))
+                        if (!string.IsNullOrEmpty(tipName?.ToString()))
                         {
                             return " > " + tipName?.ToString();
                         }

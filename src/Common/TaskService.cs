@@ -1,6 +1,7 @@
 using MivaLia.Core.Interfaces;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -30,9 +31,9 @@ namespace MivaLia.Common
             {
                 // Only the Running status blocks a restart. A task in any other state, including
                 // one still waiting to start, counts as finished here, and its entry is replaced.
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask current))
                 {
-                    if (longTaskDictionary[name].Task.Status == TaskStatus.Running)
+                    if (current.Task.Status == TaskStatus.Running)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"{name} Task Running", "TaskManager");
                         // A duplicate request returns an already completed task and never invokes
@@ -75,11 +76,12 @@ namespace MivaLia.Common
                     else
                     {
                         //移除已完成的长任务
-                        if (longTaskDictionary.ContainsKey(name))
+                        if (longTaskDictionary.TryGetValue(name, out CancellableTask entry) && entry == longTask)
                         {
-                            // A Wait method may already have removed the entry. The key check
-                            // above skips that case.
-                            var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                            // A Wait method may already have removed the entry, or a newer job may
+                            // hold the name. The check above skips both, and only this job's own
+                            // entry is removed.
+                            var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                             if (!isSucess)
                             {
                                 ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -117,9 +119,9 @@ namespace MivaLia.Common
         {
             try
             {
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask current))
                 {
-                    if (longTaskDictionary[name].Task.Status == TaskStatus.Running)
+                    if (current.Task.Status == TaskStatus.Running)
                     {
                         // MessageBox.Show blocks the calling thread until the box is closed.
                         System.Windows.MessageBox.Show("Task Running");
@@ -153,9 +155,9 @@ namespace MivaLia.Common
                     else
                     {
                         //移除已完成的长任务
-                        if (longTaskDictionary.ContainsKey(name))
+                        if (longTaskDictionary.TryGetValue(name, out CancellableTask entry) && entry == longTask)
                         {
-                            var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                            var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                             if (!isSucess)
                             {
                                 ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -187,7 +189,7 @@ namespace MivaLia.Common
             // not break the enumeration.
             foreach (CancellableTask longTask in longTaskDictionary.Values)
             {
-                if (!(longTask.Task.IsCompleted && longTask.Task.IsFaulted) || !longTask.Task.IsCanceled)//任务都没有完成，取消
+                if (!longTask.Task.IsCompleted)//任务都没有完成，取消
                 {
                     // Cancel only signals the token. The action must observe the token to stop,
                     // and entries stay in the dictionary until they complete.
@@ -201,10 +203,9 @@ namespace MivaLia.Common
         /// </summary>
         public void CancelTask(string name)
         {
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
-                CancellableTask longTask = longTaskDictionary[name];
-                if (!(longTask.Task.IsCompleted && longTask.Task.IsFaulted) || !longTask.Task.IsCanceled)//任务都没有完成，取消
+                if (!longTask.Task.IsCompleted)//任务都没有完成，取消
                 {
                     longTask.CancellationTokenSource.Cancel();
                 }
@@ -217,9 +218,9 @@ namespace MivaLia.Common
         /// </summary>
         public void ContinueWith(string name, Action<Task> continuationAction)
         {
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
-                longTaskDictionary[name].Task.ContinueWith(continuationAction);
+                longTask.Task.ContinueWith(continuationAction);
             }
         }
 
@@ -230,12 +231,12 @@ namespace MivaLia.Common
         {
             // Finished jobs are removed unless they faulted, so a job that completed normally or
             // was cancelled also throws here.
-            if (!longTaskDictionary.ContainsKey(name))
+            if (!longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
                 throw new NotFoundTaskException();
             }
 
-            return longTaskDictionary[name].Task.Status;
+            return longTask.Task.Status;
         }
 
         /// <summary>
@@ -243,14 +244,14 @@ namespace MivaLia.Common
         /// </summary>
         public void Wait(string name)
         {
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
                 // A faulted or cancelled task makes Wait throw AggregateException. The removal
                 // below is then skipped and the entry stays.
-                longTaskDictionary[name].Task.Wait();
+                longTask.Task.Wait();
                 // The completion continuation competes with this removal. Whichever runs second
-                // fails and only logs.
-                var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                // fails and only logs. A newer job under the name keeps its entry.
+                var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                 if (!isSucess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -269,9 +270,9 @@ namespace MivaLia.Common
             var list = new System.Collections.Generic.List<Task>();
             foreach (var name in names)
             {
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
                 {
-                    list.Add(longTaskDictionary[name].Task);
+                    list.Add(longTask.Task);
                 }
             }
             // If any task faulted or was cancelled, WaitAll throws AggregateException after all
@@ -279,9 +280,10 @@ namespace MivaLia.Common
             Task.WaitAll(list.ToArray());
             foreach (var name in names)
             {
-                // Removal is tried for every given name, including names not found above; a failed
-                // removal only logs.
-                var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                // Removal is tried for every given name, including names not found above; only the
+                // entry whose job was waited on is removed, and a failed removal only logs.
+                var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                    && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
                 if (!isSucess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -296,14 +298,14 @@ namespace MivaLia.Common
         public bool Wait(string name, int millisecondsTimeout)
         {
             // An unknown name returns false, the same result as a timeout.
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
                 // On timeout the entry is left in place and the job keeps running. The wait does
                 // not cancel it.
-                var flag = longTaskDictionary[name].Task.Wait(millisecondsTimeout);
+                var flag = longTask.Task.Wait(millisecondsTimeout);
                 if (flag)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -328,9 +330,9 @@ namespace MivaLia.Common
             var list = new System.Collections.Generic.List<Task>();
             foreach (var name in names)
             {
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
                 {
-                    list.Add(longTaskDictionary[name].Task);
+                    list.Add(longTask.Task);
                 }
             }
             // A timeout of -1 waits without limit, and 0 only tests whether all tasks are done.
@@ -339,7 +341,8 @@ namespace MivaLia.Common
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                        && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -365,12 +368,12 @@ namespace MivaLia.Common
         /// </summary>
         public bool Wait(string name, TimeSpan timeout)
         {
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
-                var flag = longTaskDictionary[name].Task.Wait(timeout);
+                var flag = longTask.Task.Wait(timeout);
                 if (flag)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -395,9 +398,9 @@ namespace MivaLia.Common
             var list = new System.Collections.Generic.List<Task>();
             foreach (var name in names)
             {
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
                 {
-                    list.Add(longTaskDictionary[name].Task);
+                    list.Add(longTask.Task);
                 }
             }
             var flag = Task.WaitAll(list.ToArray(), timeout);
@@ -405,7 +408,8 @@ namespace MivaLia.Common
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                        && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -428,14 +432,14 @@ namespace MivaLia.Common
         /// </summary>
         public bool Wait(string name, int millisecondsTimeout, CancellationTokenSource cancellationTokenSource)
         {
-            if (longTaskDictionary.ContainsKey(name))
+            if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
                 // Cancelling the given source makes Wait throw OperationCanceledException rather
                 // than return false. The job itself is cancelled only if it shares that source.
-                var flag = longTaskDictionary[name].Task.Wait(millisecondsTimeout, cancellationTokenSource.Token);
+                var flag = longTask.Task.Wait(millisecondsTimeout, cancellationTokenSource.Token);
                 if (flag)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
@@ -456,9 +460,9 @@ namespace MivaLia.Common
             var list = new System.Collections.Generic.List<Task>();
             foreach (var name in names)
             {
-                if (longTaskDictionary.ContainsKey(name))
+                if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
                 {
-                    list.Add(longTaskDictionary[name].Task);
+                    list.Add(longTask.Task);
                 }
             }
             // Cancelling the given source throws OperationCanceledException here. A plain timeout
@@ -468,7 +472,8 @@ namespace MivaLia.Common
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                        && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
                     if (!isSucess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");

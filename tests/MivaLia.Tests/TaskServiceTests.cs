@@ -1,5 +1,6 @@
 using MivaLia.Common;
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -40,6 +41,23 @@ namespace MivaLia.Tests
         }
 
         [Fact]
+        public void LateContinuationOfAnEndedJobKeepsTheNewJobUnderItsName()
+        {
+            // The first job and its continuation run on a scheduler that holds them until told.
+            var held = new HeldScheduler();
+            Task.Factory.StartNew(() => service.CreateTask("job", () => { }, new CancellationTokenSource()), CancellationToken.None, TaskCreationOptions.None, held);
+            held.RunNext();
+            held.RunNext();
+            var started = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            service.CreateTask("job", () => { started.Set(); release.Wait(); }, new CancellationTokenSource());
+            Assert.True(started.Wait(5000));
+            held.RunNext();
+            Assert.Equal(TaskStatus.Running, service.GetTaskStatus("job"));
+            release.Set();
+        }
+
+        [Fact]
         public void WaitWithTimeout()
         {
             var release = new ManualResetEventSlim();
@@ -65,6 +83,31 @@ namespace MivaLia.Tests
             service.CancelAllUnfinishedTask();
             Assert.Throws<AggregateException>(() => taskB.Wait(5000));
             Assert.True(taskB.IsCanceled);
+        }
+
+        private class HeldScheduler : TaskScheduler
+        {
+            private readonly Queue<Task> queued = new Queue<Task>();
+
+            public void RunNext()
+            {
+                TryExecuteTask(queued.Dequeue());
+            }
+
+            protected override void QueueTask(Task task)
+            {
+                queued.Enqueue(task);
+            }
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+            {
+                return false;
+            }
+
+            protected override IEnumerable<Task> GetScheduledTasks()
+            {
+                return queued;
+            }
         }
     }
 }
