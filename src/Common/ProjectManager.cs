@@ -83,7 +83,7 @@ namespace MivaLia.Common
             if (blockKeys && keyboardHook == 0)
             {
                 keyboardProc = KeyboardProc;
-                keyboardHook = Hook.SetWindowsHookEx(Hook.WH_KYBOARD_LL, keyboardProc, Hook.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
+                keyboardHook = Hook.SetWindowsHookEx(Hook.WH_KEYBOARD_LL, keyboardProc, Hook.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
             }
             else if (!blockKeys && keyboardHook != 0)
             {

@@ -12,7 +12,7 @@ namespace MivaLia.ViewModels
     {
         #region 常量
 
-        public const int WH_KYBOARD_LL = 13;        // 鍵盤
+        public const int WH_KEYBOARD_LL = 13;        // 鍵盤
 
         #endregion 常量
 
@@ -96,7 +96,7 @@ namespace MivaLia.ViewModels
                 // Thread id 0 makes the low-level hook cover the whole desktop, not just this
                 // thread.
                 hHook = SetWindowsHookEx(
-                  WH_KYBOARD_LL,
+                  WH_KEYBOARD_LL,
                   KeyBoardHookProcedure,
                   GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName),
                   0);
@@ -148,8 +148,8 @@ namespace MivaLia.ViewModels
             if (nCode >= 0)
             {
                 // 返回結構
-                KeyBoardHookStruct KeyDataFromHook = (KeyBoardHookStruct)Marshal.PtrToStructure(lParam, typeof(KeyBoardHookStruct));
-                switch (KeyDataFromHook.vkCode)
+                KeyBoardHookStruct keyData = (KeyBoardHookStruct)Marshal.PtrToStructure(lParam, typeof(KeyBoardHookStruct));
+                switch (keyData.vkCode)
                 {
                     case 9:// tab
                     case 10:
