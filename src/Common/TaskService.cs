@@ -44,8 +44,8 @@ namespace MivaLia.Common
                     else
                     {
                         //移除已存在已完成的长任务
-                        var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
-                        if (!isSucess)
+                        var isSuccess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                        if (!isSuccess)
                         {
                             ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务异常移除失败：{name}", "TaskManager");
                         }
@@ -81,8 +81,8 @@ namespace MivaLia.Common
                             // A Wait method may already have removed the entry, or a newer job may
                             // hold the name. The check above skips both, and only this job's own
                             // entry is removed.
-                            var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                            if (!isSucess)
+                            var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                            if (!isSuccess)
                             {
                                 ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                             }
@@ -99,8 +99,8 @@ namespace MivaLia.Common
             catch (Exception ex)
             {
                 //移除已存在已完成的长任务
-                var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
-                if (!isSucess)
+                var isSuccess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                if (!isSuccess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务异常移除失败：{name}", "TaskManager");
                 }
@@ -130,8 +130,8 @@ namespace MivaLia.Common
                     else
                     {
                         //移除已存在已完成的长任务
-                        var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
-                        if (!isSucess)
+                        var isSuccess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                        if (!isSuccess)
                         {
                             ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务异常移除失败：{name}", "TaskManager");
                         }
@@ -157,8 +157,8 @@ namespace MivaLia.Common
                         //移除已完成的长任务
                         if (longTaskDictionary.TryGetValue(name, out CancellableTask entry) && entry == longTask)
                         {
-                            var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                            if (!isSucess)
+                            var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                            if (!isSuccess)
                             {
                                 ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                             }
@@ -173,8 +173,8 @@ namespace MivaLia.Common
             catch (Exception ex)
             {
                 //移除已存在已完成的长任务
-                var isSucess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
-                if (!isSucess)
+                var isSuccess = longTaskDictionary.TryRemove(name, out CancellableTask oldTask);
+                if (!isSuccess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务异常移除失败：{name}", "TaskManager");
                 }
@@ -251,8 +251,8 @@ namespace MivaLia.Common
                 longTask.Task.Wait();
                 // The completion continuation competes with this removal. Whichever runs second
                 // fails and only logs. A newer job under the name keeps its entry.
-                var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                if (!isSucess)
+                var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                if (!isSuccess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                 }
@@ -267,7 +267,7 @@ namespace MivaLia.Common
         {
             // Unknown names are skipped. If none are found, WaitAll on an empty array returns at
             // once.
-            var list = new System.Collections.Generic.List<Task>();
+            var list = new List<Task>();
             foreach (var name in names)
             {
                 if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
@@ -282,9 +282,9 @@ namespace MivaLia.Common
             {
                 // Removal is tried for every given name, including names not found above; only the
                 // entry whose job was waited on is removed, and a failed removal only logs.
-                var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                var isSuccess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
                     && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
-                if (!isSucess)
+                if (!isSuccess)
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                 }
@@ -302,11 +302,11 @@ namespace MivaLia.Common
             {
                 // On timeout the entry is left in place and the job keeps running. The wait does
                 // not cancel it.
-                var flag = longTask.Task.Wait(millisecondsTimeout);
-                if (flag)
+                var completed = longTask.Task.Wait(millisecondsTimeout);
+                if (completed)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                    if (!isSucess)
+                    var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
@@ -316,7 +316,7 @@ namespace MivaLia.Common
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogWarnWrite($"Task任务超时：{name}", "TaskManager");
                 }
-                return flag;
+                return completed;
             }
             else
                 return false;
@@ -327,7 +327,7 @@ namespace MivaLia.Common
         /// </summary>
         public bool Wait(string[] names, int millisecondsTimeout)
         {
-            var list = new System.Collections.Generic.List<Task>();
+            var list = new List<Task>();
             foreach (var name in names)
             {
                 if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
@@ -336,14 +336,14 @@ namespace MivaLia.Common
                 }
             }
             // A timeout of -1 waits without limit, and 0 only tests whether all tasks are done.
-            var flag = Task.WaitAll(list.ToArray(), millisecondsTimeout);
-            if (flag)
+            var completed = Task.WaitAll(list.ToArray(), millisecondsTimeout);
+            if (completed)
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                    var isSuccess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
                         && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
-                    if (!isSucess)
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
@@ -360,7 +360,7 @@ namespace MivaLia.Common
                 }
             }
 
-            return flag;
+            return completed;
         }
 
         /// <summary>
@@ -370,11 +370,11 @@ namespace MivaLia.Common
         {
             if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
             {
-                var flag = longTask.Task.Wait(timeout);
-                if (flag)
+                var completed = longTask.Task.Wait(timeout);
+                if (completed)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                    if (!isSucess)
+                    var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
@@ -384,7 +384,7 @@ namespace MivaLia.Common
                 {
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogWarnWrite($"Task任务超时：{name}", "TaskManager");
                 }
-                return flag;
+                return completed;
             }
             else
                 return false;
@@ -395,7 +395,7 @@ namespace MivaLia.Common
         /// </summary>
         public bool Wait(string[] names, TimeSpan timeout)
         {
-            var list = new System.Collections.Generic.List<Task>();
+            var list = new List<Task>();
             foreach (var name in names)
             {
                 if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
@@ -403,14 +403,14 @@ namespace MivaLia.Common
                     list.Add(longTask.Task);
                 }
             }
-            var flag = Task.WaitAll(list.ToArray(), timeout);
-            if (flag)
+            var completed = Task.WaitAll(list.ToArray(), timeout);
+            if (completed)
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                    var isSuccess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
                         && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
-                    if (!isSucess)
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
@@ -424,7 +424,7 @@ namespace MivaLia.Common
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogWarnWrite($"Task任务超时：{name}", "TaskManager");
                 }
             }
-            return flag;
+            return completed;
         }
 
         /// <summary>
@@ -436,17 +436,17 @@ namespace MivaLia.Common
             {
                 // Cancelling the given source makes Wait throw OperationCanceledException rather
                 // than return false. The job itself is cancelled only if it shares that source.
-                var flag = longTask.Task.Wait(millisecondsTimeout, cancellationTokenSource.Token);
-                if (flag)
+                var completed = longTask.Task.Wait(millisecondsTimeout, cancellationTokenSource.Token);
+                if (completed)
                 {
-                    var isSucess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
-                    if (!isSucess)
+                    var isSuccess = longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, longTask));
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogInfoWrite($"Task任务完成：{name}", "TaskManager");
                 }
-                return flag;
+                return completed;
             }
             else
                 return false;
@@ -457,7 +457,7 @@ namespace MivaLia.Common
         /// </summary>
         public bool Wait(string[] names, int millisecondsTimeout, CancellationTokenSource cancellationTokenSource)
         {
-            var list = new System.Collections.Generic.List<Task>();
+            var list = new List<Task>();
             foreach (var name in names)
             {
                 if (longTaskDictionary.TryGetValue(name, out CancellableTask longTask))
@@ -467,14 +467,14 @@ namespace MivaLia.Common
             }
             // Cancelling the given source throws OperationCanceledException here. A plain timeout
             // returns false.
-            var flag = Task.WaitAll(list.ToArray(), millisecondsTimeout, cancellationTokenSource.Token);
-            if (flag)
+            var completed = Task.WaitAll(list.ToArray(), millisecondsTimeout, cancellationTokenSource.Token);
+            if (completed)
             {
                 foreach (var name in names)
                 {
-                    var isSucess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
+                    var isSuccess = longTaskDictionary.TryGetValue(name, out CancellableTask oldTask) && list.Contains(oldTask.Task)
                         && longTaskDictionary.TryRemove(new KeyValuePair<string, CancellableTask>(name, oldTask));
-                    if (!isSucess)
+                    if (!isSuccess)
                     {
                         ZallaVoGeneralLog.Extension.LogManagerExtension.LogErrorWrite($"Task任务移除失败：{name}", "TaskManager");
                     }
@@ -488,7 +488,7 @@ namespace MivaLia.Common
                     ZallaVoGeneralLog.Extension.LogManagerExtension.LogWarnWrite($"Task任务超时：{name}", "TaskManager");
                 }
             }
-            return flag;
+            return completed;
         }
 
 
