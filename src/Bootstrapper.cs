@@ -62,7 +62,7 @@ namespace MivaLia
 
         }
 
-        CompositionContainer container = null;
+        CompositionContainer compositionContainer = null;
         private string oldText = "";
         public DataGridRow SelectDataGridRow { get; set; } = new DataGridRow();
         public ListBoxItem SelectListBoxItem { get; set; } = new ListBoxItem();
@@ -283,10 +283,10 @@ namespace MivaLia
                 if (!success)
                     return;
                 string targetExtension = ".zip";
-                var deps = Directory.GetFiles(updaterPackagePath);
-                if (deps.Count() == 0)
+                var files = Directory.GetFiles(updaterPackagePath);
+                if (files.Count() == 0)
                     return;
-                IEnumerable<string> fileNames = deps.Where(filePath => System.IO.Path.GetExtension(filePath).Equals(targetExtension, StringComparison.OrdinalIgnoreCase))
+                IEnumerable<string> fileNames = files.Where(filePath => System.IO.Path.GetExtension(filePath).Equals(targetExtension, StringComparison.OrdinalIgnoreCase))
                                                    .Select(filePath => System.IO.Path.GetFileName(filePath));        
                 if (fileNames.Count() == 0)
                     return;
@@ -298,13 +298,13 @@ namespace MivaLia
                     // Each package's version is taken from its file name. For example,
                     // "pkg_2.1.0.5.zip" gives 2.1.0.5. File names without a four-part number are
                     // skipped.
-                    success = GetVersion(fileName, out Version version1);
+                    success = GetVersion(fileName, out Version packageVersion);
                     if (!success)
                         continue;
-                    int result = version1.CompareTo(currentVersion);
+                    int result = packageVersion.CompareTo(currentVersion);
                     if (result > 0)
                     {
-                        var msgResult = MessageBox.Show($"检测到新版本 {version1},点击【确认】进行升级", "", "");
+                        var msgResult = MessageBox.Show($"检测到新版本 {packageVersion},点击【确认】进行升级", "", "");
                         if (msgResult == System.Windows.MessageBoxResult.OK)
                         {
                             // StartUpdater ends this process when the updater starts. The return
@@ -437,8 +437,8 @@ namespace MivaLia
                 }
                 else if (FindVisualParent<Window>(obj).FirstOrDefault() != null)
                 {
-                    Window Window = FindVisualParent<Window>(obj).FirstOrDefault();
-                    path = Window.ToString();
+                    Window window = FindVisualParent<Window>(obj).FirstOrDefault();
+                    path = window.ToString();
                 }
                 else if (FindVisualParent<ContentControl>(obj).FirstOrDefault() != null)
                 {
@@ -446,27 +446,27 @@ namespace MivaLia
                     path = contentControl.ToString();
                 }
 
-                string AliasName = "";
+                string aliasName = "";
                 var contentViewParents = FindVisualParent<ContentView>(obj);
                 var contentView = contentViewParents.FirstOrDefault();
-                bool isFinsh = false;
+                bool isFinished = false;
                 if (contentView != null)
                 {
                     ContentViewModel contentViewModel = contentView.DataContext as ContentViewModel;
                     if (contentViewModel.SideMenu != null)
                     {
-                        AliasName = contentViewModel.SideMenu.SelectedMenuItem.Path;
-                        isFinsh = true;
+                        aliasName = contentViewModel.SideMenu.SelectedMenuItem.Path;
+                        isFinished = true;
                     }
                 }
                 // With no side menu in a ContentView, the page or window location found above
                 // becomes the logged path.
-                if (!isFinsh)
+                if (!isFinished)
                 {
-                    AliasName = path;//如果下次要改为上一个父容器就在此处把AliasName变成path，AliasName作为数据库中的存储的路径字段
+                    aliasName = path;//如果下次要改为上一个父容器就在此处把aliasName变成path，aliasName作为数据库中的存储的路径字段
 
                 }
-                return AliasName;
+                return aliasName;
             }
             catch (Exception ex)
             {
@@ -573,10 +573,10 @@ namespace MivaLia
                         {
                             return "";
                         }
-                        Type z = val.GetType();
+                        Type valueType = val.GetType();
                         // Reflection is used because IOParam's type is only known at run time. A
                         // missing IOName property throws here and ends up in the catch below.
-                        var tipName = z.GetProperty("IOName").GetValue(val);
+                        var tipName = valueType.GetProperty("IOName").GetValue(val);
                         if (!string.IsNullOrEmpty(tipName?.ToString()))
                         {
                             return " > " + tipName?.ToString();
@@ -613,10 +613,10 @@ namespace MivaLia
             {
                 userName = Container.Get<IUserManager>().CurrentUserName;
             }
-            string TagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
+            string tagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
             string str = "";
-            if (!string.IsNullOrEmpty(TagName))
-                str = string.Format("RadioButton Checked  TagName: {0}Group Name: {1} Content: {2}\nPath: {5}\nUser: {3}\nTime: {4}", TagName.PadRight(40, ' '), button.GroupName, button.Content, userName, DateTime.Now, path);
+            if (!string.IsNullOrEmpty(tagName))
+                str = string.Format("RadioButton Checked  TagName: {0}Group Name: {1} Content: {2}\nPath: {5}\nUser: {3}\nTime: {4}", tagName.PadRight(40, ' '), button.GroupName, button.Content, userName, DateTime.Now, path);
             else
                 str = string.Format("RadioButton Checked  Name: {0}Group Name: {1} Content: {2}\nPath: {5}\nUser: {3}\nTime: {4}", button.Name.PadRight(40, ' '), button.GroupName, button.Content, userName, DateTime.Now, path);
 
@@ -642,10 +642,10 @@ namespace MivaLia
             {
                 userName = Container.Get<IUserManager>().CurrentUserName;
             }
-            string TagName = checkBox.GetValue(TextBoxAttach.TagNameProperty).ToString();
+            string tagName = checkBox.GetValue(TextBoxAttach.TagNameProperty).ToString();
             string str = "";
-            if (!string.IsNullOrEmpty(TagName))
-                str = string.Format("CheckBox Checked  TagName: {0} Content: {1}\nIsCkecked: {5}\nPath: {4}\nUser: {2}\nTime: {3}", TagName.PadRight(40, ' '), checkBox.Content, userName, DateTime.Now, path, checkBox.IsChecked);
+            if (!string.IsNullOrEmpty(tagName))
+                str = string.Format("CheckBox Checked  TagName: {0} Content: {1}\nIsCkecked: {5}\nPath: {4}\nUser: {2}\nTime: {3}", tagName.PadRight(40, ' '), checkBox.Content, userName, DateTime.Now, path, checkBox.IsChecked);
             else
                 str = string.Format("CheckBox Checked  Name: {0} Content: {1}\nIsCkecked: {5}\nPath: {4}\nUser: {2}\nTime: {3}", checkBox.Name.PadRight(40, ' '), checkBox.Content, userName, DateTime.Now, path, checkBox.IsChecked);
 
@@ -725,7 +725,6 @@ namespace MivaLia
         /// <param name="e"></param>
         private void LogTextLostFocus(object sender, RoutedEventArgs e)
         {
-            var s = e as TextChangedEventArgs;
             TextBox textBox = sender as TextBox;
             if (textBox.TemplatedParent is ZallavoControl.Controls.NumericKeypad
                 || textBox.TemplatedParent is ZallavoControl.Controls.NumberBox
@@ -785,10 +784,10 @@ namespace MivaLia
             {
                 userName = Container.Get<IUserManager>().CurrentUserName;
             }
-            string TagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
+            string tagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
             string str = "";
-            if (!string.IsNullOrEmpty(TagName))
-                str = string.Format("Button Click  TagName: {0}Content: {1}\nPath: {4}\nUser: {2}\nTime: {3}", TagName.PadRight(40, ' '), button.Content, userName, DateTime.Now, path);
+            if (!string.IsNullOrEmpty(tagName))
+                str = string.Format("Button Click  TagName: {0}Content: {1}\nPath: {4}\nUser: {2}\nTime: {3}", tagName.PadRight(40, ' '), button.Content, userName, DateTime.Now, path);
             else
                 str = string.Format("Button Click  Name: {0}Content: {1}\nPath: {4}\nUser: {2}\nTime: {3}", button.Name.PadRight(40, ' '), button.Content, userName, DateTime.Now, path);
             str.LogInfoWrite("Interactive");
@@ -819,10 +818,10 @@ namespace MivaLia
             {
                 userName = Container.Get<IUserManager>().CurrentUserName;
             }
-            string TagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
+            string tagName = button.GetValue(TextBoxAttach.TagNameProperty).ToString();
             string str = "";
-            if (!string.IsNullOrEmpty(TagName))
-                str = string.Format("ToggleButton Click  TagName: {0}Content: {1}\nIsChecked: {2}\nPath: {5}\nUser: {3}\nTime: {4}", TagName.PadRight(40, ' '), button.Content, button.IsChecked, userName, DateTime.Now, path);
+            if (!string.IsNullOrEmpty(tagName))
+                str = string.Format("ToggleButton Click  TagName: {0}Content: {1}\nIsChecked: {2}\nPath: {5}\nUser: {3}\nTime: {4}", tagName.PadRight(40, ' '), button.Content, button.IsChecked, userName, DateTime.Now, path);
             else
                 str = string.Format("ToggleButton Click  Name: {0}Content: {1}\nIsChecked: {2}\nPath: {5}\nUser: {3}\nTime: {4}", button.Name.PadRight(40, ' '), button.Content, button.IsChecked, userName, DateTime.Now, path);
 
@@ -920,10 +919,10 @@ namespace MivaLia
                 if (s.RemovedItems.Count > 0)
                 {
                     //如果是添加的数据
-                    ComboBoxItem s2 = s.RemovedItems[0] as ComboBoxItem;
-                    if (s2 != null)
+                    ComboBoxItem comboBoxItem = s.RemovedItems[0] as ComboBoxItem;
+                    if (comboBoxItem != null)
                     {
-                        removedType = s2.Content.ToString();
+                        removedType = comboBoxItem.Content.ToString();
                     }
                     else
                     {
@@ -944,10 +943,10 @@ namespace MivaLia
                 if (s.AddedItems.Count > 0)
                 {
                     //如果是添加的数据
-                    ComboBoxItem s2 = s.AddedItems[0] as ComboBoxItem;
-                    if (s2 != null)
+                    ComboBoxItem comboBoxItem = s.AddedItems[0] as ComboBoxItem;
+                    if (comboBoxItem != null)
                     {
-                        addType = s2.Content.ToString();
+                        addType = comboBoxItem.Content.ToString();
                     }
                     else
                     {
@@ -975,9 +974,8 @@ namespace MivaLia
             string str = "";
             if (!string.IsNullOrEmpty(tagName))
             {
-                string bb = tagName.ToString();
                 str = string.Format("ComboBox Selected Changed  TagName: {0} OldValue: {1} NewValue: {2}\nPath: {5}\nUser: {3}\nTime: {4}",
-                                    bb.PadRight(40, ' '), removedType, addType, userName, DateTime.Now, path);
+                                    tagName.PadRight(40, ' '), removedType, addType, userName, DateTime.Now, path);
             }
             else
             {
@@ -1001,10 +999,10 @@ namespace MivaLia
         {
             SelectedDataGridCellsPanel = sender as DataGridCellsPanel;
             if (SelectedDataGridCellsPanel?.Children?[0] == null) return;
-            UIElement t = SelectedDataGridCellsPanel.Children[0];
-            if (t == null) return;
-            DataGridColumnTagName = (t as DataGridCell).Column.GetValue(TextBoxAttach.TagNameProperty).ToString();
-            SelectedName = t.ToString();
+            UIElement firstCell = SelectedDataGridCellsPanel.Children[0];
+            if (firstCell == null) return;
+            DataGridColumnTagName = (firstCell as DataGridCell).Column.GetValue(TextBoxAttach.TagNameProperty).ToString();
+            SelectedName = firstCell.ToString();
             IsDataGridCellsPanelSelected = true;
         }
         /// <summary>
@@ -1036,12 +1034,12 @@ namespace MivaLia
         /// </summary>
         private void ListBoxItemMouseUp(object sender, RoutedEventArgs e)
         {
-            System.Windows.Controls.ListBoxItem dataGrid = sender as System.Windows.Controls.ListBoxItem;
-            System.Windows.Controls.ListBox listBox = FindVisualParent<System.Windows.Controls.ListBox>(dataGrid).FirstOrDefault();
-            if (listBox == null || dataGrid == null) { return; }
-            int index = listBox.ItemContainerGenerator.IndexFromContainer(dataGrid);
+            System.Windows.Controls.ListBoxItem listBoxItem = sender as System.Windows.Controls.ListBoxItem;
+            System.Windows.Controls.ListBox listBox = FindVisualParent<System.Windows.Controls.ListBox>(listBoxItem).FirstOrDefault();
+            if (listBox == null || listBoxItem == null) { return; }
+            int index = listBox.ItemContainerGenerator.IndexFromContainer(listBoxItem);
             if (index == -1) return;
-            SelectListBoxItem = dataGrid;
+            SelectListBoxItem = listBoxItem;
             DataGridColumnTagName = listBox.GetValue(TextBoxAttach.TagNameProperty).ToString();
             if (string.IsNullOrEmpty(DataGridColumnTagName))
                 SelectedName = "ListBox RowIndex：" + index.ToString();
@@ -1202,10 +1200,10 @@ namespace MivaLia
                             Type interfaceType = exportAttribute.ContractType;
                             if (interfaceType != null)
                             {
-                                var bindingResut = builder.Bind(interfaceType).To(type);
+                                var bindingResult = builder.Bind(interfaceType).To(type);
                                 if (isSingleton)
                                 {
-                                    bindingResut.InSingletonScope();
+                                    bindingResult.InSingletonScope();
                                 }
                             }
                         }
@@ -1301,7 +1299,7 @@ namespace MivaLia
             try
             {
 
-                container?.Dispose();//释放模块资源
+                compositionContainer?.Dispose();//释放模块资源
                 // Always runs on exit, after any MEF container is disposed, so other users can log
                 // on again. Only registration errors are caught here.
                 Container.Get<ProjectManager>().ResumeWinLogon();//恢复其他用户登录	
