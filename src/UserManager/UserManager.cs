@@ -195,8 +195,8 @@ namespace MivaLia.UserManager
         /// <returns></returns>
         public int GetLeveByRoleID(int roleID)
         {
-            object obj = SqliteHelper.ExecuteScalar($"SELECT Level FROM UserRole WHERE RoleID  = '{roleID.ToString()}'");
-            return int.Parse(obj.ToString());
+            object level = SqliteHelper.ExecuteScalar($"SELECT Level FROM UserRole WHERE RoleID  = '{roleID.ToString()}'");
+            return int.Parse(level.ToString());
         }
 
         /// <summary>
@@ -515,10 +515,10 @@ namespace MivaLia.UserManager
         public bool CheckPassword(string name, string password)
         {
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(password)) return false;
-            string strEnter = EncryptString(password, "CHANGEME");
+            string encryptedPassword = EncryptString(password, "CHANGEME");
             DataTable dataTable = SqliteHelper.GetDataTable("SELECT Name, Password FROM User WHERE Name = " + SqliteHelper.GetSingleQuotesString(name));
             User userInfo = CommonHelper.TableToListModel<User>(dataTable).FirstOrDefault();
-            if (userInfo == null || !string.Equals(strEnter, userInfo.Password, StringComparison.OrdinalIgnoreCase))
+            if (userInfo == null || !string.Equals(encryptedPassword, userInfo.Password, StringComparison.OrdinalIgnoreCase))
             {
                 return false;
             }
@@ -652,8 +652,8 @@ namespace MivaLia.UserManager
         {
             DataTable dataTable = SqliteHelper.GetDataTable("SELECT RoleID,RoleType,Level FROM UserRole");
             this.allUserRoles = CommonHelper.TableToListModel<UserRole>(dataTable).ToDictionary(item => item.RoleID, item => item.RoleType);
-            DataTable dataTables = SqliteHelper.GetDataTable("SELECT Name FROM User Where Role>=0 ORDER BY CreatTime");
-            this.allUserNames = CommonHelper.TableToListModel<User>(dataTables).Select(item => item.Name).ToList();
+            DataTable userTable = SqliteHelper.GetDataTable("SELECT Name FROM User Where Role>=0 ORDER BY CreatTime");
+            this.allUserNames = CommonHelper.TableToListModel<User>(userTable).Select(item => item.Name).ToList();
             return true;
         }
 
@@ -740,13 +740,13 @@ namespace MivaLia.UserManager
         /// <param name="name"></param>
         /// <param name="password"></param>
         /// <returns></returns>
-        private bool LoginFunc(string name, string password = null, bool NoPasswordLogin = false)
+        private bool LoginFunc(string name, string password = null, bool noPasswordLogin = false)
         {
-            if (string.IsNullOrEmpty(name) || (!NoPasswordLogin && string.IsNullOrEmpty(password)))
+            if (string.IsNullOrEmpty(name) || (!noPasswordLogin && string.IsNullOrEmpty(password)))
             {
                 return false;
             }
-            var strEnter = EncryptString(password, "CHANGEME");
+            var encryptedPassword = EncryptString(password, "CHANGEME");
             DataTable dataTable = SqliteHelper.GetDataTable("SELECT * FROM User Where Name = " + SqliteHelper.GetSingleQuotesString(name));
             User userInfo = CommonHelper.TableToListModel<User>(dataTable).FirstOrDefault();
             if (userInfo == null)
@@ -755,9 +755,9 @@ namespace MivaLia.UserManager
             }
             else
             {
-                if (!NoPasswordLogin)
+                if (!noPasswordLogin)
                 {
-                    if (!string.Equals(strEnter, userInfo.Password, StringComparison.OrdinalIgnoreCase))
+                    if (!string.Equals(encryptedPassword, userInfo.Password, StringComparison.OrdinalIgnoreCase))
                     {
                         return false;
                     }
@@ -805,27 +805,26 @@ namespace MivaLia.UserManager
         public static string EncryptString(string str, string sKey = "CHANGEME")
         {
             if (string.IsNullOrEmpty(str)) return null;
-            DESCryptoServiceProvider space = new DESCryptoServiceProvider();
+            DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] byStr = Encoding.Default.GetBytes(str); //采用系统当前的默认编码
-            space.Key = Encoding.ASCII.GetBytes(sKey); //转成 ASCII 编码的 Byte[] 
-            space.IV = Encoding.ASCII.GetBytes(sKey);
+            des.Key = Encoding.ASCII.GetBytes(sKey); //转成 ASCII 编码的 Byte[] 
+            des.IV = Encoding.ASCII.GetBytes(sKey);
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
-            CryptoStream cs = new CryptoStream(ms, space.CreateEncryptor(), CryptoStreamMode.Write);
+            CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(byStr, 0, byStr.Length);
             cs.FlushFinalBlock();
-            string str2 = Convert.ToBase64String(ms.ToArray());
-            return str2;
+            return Convert.ToBase64String(ms.ToArray());
         }
 
         public string DecryptString(string pToDecrypt, string sKey)
         {
             if (string.IsNullOrEmpty(pToDecrypt)) return null;
-            DESCryptoServiceProvider space = new DESCryptoServiceProvider();
+            DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] byStr = Convert.FromBase64String(pToDecrypt);
-            space.Key = Encoding.ASCII.GetBytes(sKey);
-            space.IV = Encoding.ASCII.GetBytes(sKey);
+            des.Key = Encoding.ASCII.GetBytes(sKey);
+            des.IV = Encoding.ASCII.GetBytes(sKey);
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
-            CryptoStream cs = new CryptoStream(ms, space.CreateDecryptor(), CryptoStreamMode.Write);
+            CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(byStr, 0, byStr.Length);
             cs.FlushFinalBlock();
             return Encoding.Default.GetString(ms.ToArray());
