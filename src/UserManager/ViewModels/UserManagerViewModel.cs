@@ -111,11 +111,11 @@ namespace MivaLia.UserManager.ViewModels
 
         private volatile bool isEditCardNo = false;
 
-        public UserManagerViewModel(IWindowManager _windowManager, IEventAggregator _eventAggregator, IUserManager userManager)
+        public UserManagerViewModel(IWindowManager windowManager, IEventAggregator eventAggregator, IUserManager userManager)
         {
-            windowManager = _windowManager;
+            this.windowManager = windowManager;
             this.userManager = userManager;
-            eventAggregator = _eventAggregator;
+            this.eventAggregator = eventAggregator;
             eventAggregator.Subscribe(this);
             eventAggregator.Publish(new ViewEvent() { Type = (int)ViewType.BeginDevicesUpdate }); //通知View编辑设备信息
             ChangePasswordVM = IoC.Get<ChangePasswordViewModel>();
@@ -211,8 +211,8 @@ namespace MivaLia.UserManager.ViewModels
             var rowIndex = e.Row.GetIndex();
             if (e.Column.SortMemberPath.ToString() == user_Name)
             {
-                var newStr = e.EditingElement.GetValue(TextBox.TextProperty) as string;
-                if (!VerifyUserName(newStr))
+                var newName = e.EditingElement.GetValue(TextBox.TextProperty) as string;
+                if (!VerifyUserName(newName))
                 {
                     if (userManager.GetIsEnabledMessageBox())
                     {
@@ -232,21 +232,21 @@ namespace MivaLia.UserManager.ViewModels
                 var row = (e.Row.Item as DataRowView).Row;
                 if (row != null)
                 {
-                    var flag = false;
-                    foreach (DataRow it in UserInfos.Rows)
+                    var isDuplicate = false;
+                    foreach (DataRow otherRow in UserInfos.Rows)
                     {
-                        if (it != row)
+                        if (otherRow != row)
                         {
-                            if (it.RowState != DataRowState.Deleted)
+                            if (otherRow.RowState != DataRowState.Deleted)
                             {
-                                if (it[0].ToString() == newStr)
+                                if (otherRow[user_Name].ToString() == newName)
                                 {
-                                    flag = true;
+                                    isDuplicate = true;
                                 }
                             }
                         }
                     }
-                    if (flag)
+                    if (isDuplicate)
 
                     {
                         if (userManager.GetIsEnabledMessageBox())
@@ -265,12 +265,12 @@ namespace MivaLia.UserManager.ViewModels
                         return;
                     }
                 }
-                SelectedUserName = newStr;
+                SelectedUserName = newName;
             }
             if (e.Column.SortMemberPath.ToString() == user_CardNo)
             {
-                var newStr = e.EditingElement.GetValue(TextBox.TextProperty) as string;
-                if (newStr.Length > 50)
+                var newCardNo = e.EditingElement.GetValue(TextBox.TextProperty) as string;
+                if (newCardNo.Length > 50)
                 {
                     if (userManager.GetIsEnabledMessageBox())
                     {
@@ -284,30 +284,30 @@ namespace MivaLia.UserManager.ViewModels
                         eventAggregator.Publish(new EquipmentShowMessageChanged()
                         { Message = LangGet.GetMessage("UserManagerCardNoFormat") });
                     }
-                    e.EditingElement.SetValue(TextBox.TextProperty, newStr.Substring(0, 50));
+                    e.EditingElement.SetValue(TextBox.TextProperty, newCardNo.Substring(0, 50));
                     return;
                 }
                 var row = (e.Row.Item as DataRowView).Row;
                 if (row != null)
                 {
-                    var flag = false;
-                    foreach (DataRow it in UserInfos.Rows)
+                    var isDuplicate = false;
+                    foreach (DataRow otherRow in UserInfos.Rows)
                     {
-                        if (it != row)
+                        if (otherRow != row)
                         {
-                            if (it.RowState != DataRowState.Deleted)
+                            if (otherRow.RowState != DataRowState.Deleted)
                             {
-                                if (it[user_CardNo].ToString() != "")
+                                if (otherRow[user_CardNo].ToString() != "")
                                 {
-                                    if (it[user_CardNo].ToString() == newStr)
+                                    if (otherRow[user_CardNo].ToString() == newCardNo)
                                     {
-                                        flag = true;
+                                        isDuplicate = true;
                                     }
                                 }
                             }
                         }
                     }
-                    if (flag)
+                    if (isDuplicate)
 
                     {
                         if (userManager.GetIsEnabledMessageBox())
@@ -332,9 +332,9 @@ namespace MivaLia.UserManager.ViewModels
                 var rolePr = e.EditingElement.GetValue(ComboBox.TextProperty).ToString();
                 var roleID = int.Parse(e.EditingElement.GetValue(Selector.SelectedValueProperty).ToString());
 
-                var roleLeveal = userManager.GetLeveByRoleID(roleID);
+                var roleLevel = userManager.GetLeveByRoleID(roleID);
                 var modRow = UserInfos.Rows.Find(SelectedUserName);
-                modRow[user_Level] = roleLeveal;
+                modRow[user_Level] = roleLevel;
                 modRow[user_Role] = roleID;
             }
         }
@@ -420,9 +420,9 @@ namespace MivaLia.UserManager.ViewModels
             }
             else
             {
-                var rlt = MessageBox.Show("", LangGet.GetMessage("UserManagerDeleteMessage1", SelectedUserName),
+                var result = MessageBox.Show("", LangGet.GetMessage("UserManagerDeleteMessage1", SelectedUserName),
                  "", MessageBoxButton.OKCancel, MessageBoxImage.Warning);
-                if (rlt.Equals(MessageBoxResult.OK))
+                if (result.Equals(MessageBoxResult.OK))
                 {
                     deleteUser.Delete();
                     SelectedUserName = null;
@@ -498,9 +498,9 @@ namespace MivaLia.UserManager.ViewModels
                 {
                     string newPassword = modifyRow[user_Password, DataRowVersion.Original] == modifyRow[user_Password, DataRowVersion.Current] ? null
                         : modifyRow[user_Password, DataRowVersion.Current].ToString();
-                    var rlt = userManager.SetUserInfo(modifyRow[user_Name, DataRowVersion.Original].ToString(),
+                    var saved = userManager.SetUserInfo(modifyRow[user_Name, DataRowVersion.Original].ToString(),
                         modifyRow[user_Name, DataRowVersion.Current].ToString(), newPassword, (int)modifyRow[user_Role], modifyRow[user_CardNo].ToString());
-                    if (rlt)
+                    if (saved)
                         changes.Rows.Remove(modifyRow);
                 }
             }
@@ -527,7 +527,7 @@ namespace MivaLia.UserManager.ViewModels
             int.TryParse(deleteUser[user_Level]?.ToString(), out selectedRoleLevel);
             if (selectedRoleLevel == level)//判断是否是该级的用户并统计剩余数
             {
-                var onlyAdminCount = 0;
+                var levelCount = 0;
                 foreach (DataRow item in UserInfos.Rows)
                 {
                     if (item.RowState != DataRowState.Deleted)
@@ -535,11 +535,11 @@ namespace MivaLia.UserManager.ViewModels
                         int.TryParse(item[user_Level]?.ToString(), out int itemLevel);
                         if (itemLevel == level)
                         {
-                            onlyAdminCount++;
+                            levelCount++;
                         }
                     }
                 }
-                if (onlyAdminCount == 1)//该级用户数为1，不删除
+                if (levelCount == 1)//该级用户数为1，不删除
                 {
                     return true;
                 }
