@@ -46,8 +46,8 @@ namespace MivaLia.ViewModels
             }
         }
 
-        private ObservableCollection<MivaLia.Core.Layout.MenuItem> menuItemList = new ObservableCollection<MivaLia.Core.Layout.MenuItem>();
-        public ObservableCollection<MivaLia.Core.Layout.MenuItem> MenuItemList
+        private ObservableCollection<MenuItem> menuItemList = new ObservableCollection<MenuItem>();
+        public ObservableCollection<MenuItem> MenuItemList
         {
             get { return menuItemList; }
             set
@@ -109,13 +109,13 @@ namespace MivaLia.ViewModels
         }
         #endregion
 
-        #region Contractor
+        #region Constructor
 
         public ContentViewModel(IEnumerable<IPage> pageVms, IEnumerable<IButton> buttons)
         {
             // Pages passed in here are reused by SwitchToView before any new one is resolved.
             this.Items.AddRange(pageVms);
-            InitSDCMenuItem();
+            InitMenuItemList();
             this.Buttons = buttons;
         }
 
@@ -123,7 +123,7 @@ namespace MivaLia.ViewModels
         /// Fill a fixed set of 12 side-menu slots with Index 1 to 12, which the side menu's items
         /// are matched against by Index.
         /// </summary>
-        private void InitSDCMenuItem()
+        private void InitMenuItemList()
         {
              this.MenuItemList.Clear();
             for (int i = 1; i <= 12; i++)
@@ -159,10 +159,10 @@ namespace MivaLia.ViewModels
                         // Fall back to the first visible item when the remembered selection is
                         // missing, hidden or has no target. If that item has children, its first
                         // child is selected instead.
-                        var menuitem = menu.Items.FirstOrDefault(t => t.IsVisible);//第一个是可以被B_权限控制的Item
+                        var firstVisibleItem = menu.Items.FirstOrDefault(t => t.IsVisible);//第一个是可以被B_权限控制的Item
                         // With every item hidden there is none, and the page's own target is shown.
-                        var firstmenuitem = menuitem == null || menuitem.Children.Count == 0 ? menuitem : menuitem.Children.First();
-                        menu.SelectedMenuItem =firstmenuitem;
+                        var firstItem = firstVisibleItem == null || firstVisibleItem.Children.Count == 0 ? firstVisibleItem : firstVisibleItem.Children.First();
+                        menu.SelectedMenuItem =firstItem;
                     }
                     else
                     {
@@ -177,7 +177,7 @@ namespace MivaLia.ViewModels
                                 var write = !userRights[menu.SelectedMenuItem.UserRightId].Item2.HasValue || userRights[menu.SelectedMenuItem.UserRightId].Item2.Value == true;
                                 if (!read || !write)
                                 {
-                                    MenuItem tempmenu = null;
+                                    MenuItem itemWithRight = null;
                                     foreach (var item in menu.Items)
                                     {
                                         // The inner break only leaves the rights loop and the
@@ -188,12 +188,12 @@ namespace MivaLia.ViewModels
                                         {
                                             if (item.UserRightId == right.Key)
                                             {
-                                                tempmenu = item;
+                                                itemWithRight = item;
                                                 break;
                                             }
                                         }
                                     }
-                                    menu.SelectedMenuItem = tempmenu == null ? menu.SelectedMenuItem : tempmenu;
+                                    menu.SelectedMenuItem = itemWithRight == null ? menu.SelectedMenuItem : itemWithRight;
                                 }
                             }
                         }
@@ -216,7 +216,7 @@ namespace MivaLia.ViewModels
                 this.SideMenu = this.HasMenu ? menu : null;
 
                 ///首次进入页面为了保持侧边菜单数量相同，需要调用一次方法
-                this.InitSDCMenuItem();
+                this.InitMenuItemList();
                 ///同步菜单数据
                 if (this.SideMenu != null)
                 {
@@ -241,20 +241,20 @@ namespace MivaLia.ViewModels
                 // The control bar comes from the selected menu item first, then from the page,
                 // otherwise there is none. A resolve failure is logged and shown as a placeholder
                 // carrying the error message.
-                IView iview;
+                IView controlBarView;
                 try
                 {
                     if (this.HasMenu && !string.IsNullOrEmpty(this.SelectedPage.Menu.SelectedMenuItem?.ControlBarTarget))
                     {
-                        iview = IoC.Get<IView>(this.SelectedPage.Menu.SelectedMenuItem.ControlBarTarget);
+                        controlBarView = IoC.Get<IView>(this.SelectedPage.Menu.SelectedMenuItem.ControlBarTarget);
                     }
                     else if (!string.IsNullOrEmpty(this.SelectedPage.ControlBarTarget))
                     {
-                        iview = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
+                        controlBarView = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
                     }
                     else
                     {
-                        iview = null;
+                        controlBarView = null;
                     }
                 }
                 catch (Exception ex)
@@ -264,9 +264,9 @@ namespace MivaLia.ViewModels
                     ex.Message.LogErrorWrite("MivaLia");
                     var view = IoC.Get<FakeViewModel>();
                     view.ErrorStr = ex.Message;
-                    iview = view;
+                    controlBarView = view;
                 }
-                this.ControlBar = iview;
+                this.ControlBar = controlBarView;
             }
         }
 
@@ -310,25 +310,25 @@ namespace MivaLia.ViewModels
         /// </summary>
         public void OnSelectedMenuItemChanged(object sender, FunctionEventArgs<object> e)
         {
-            if (e.Info is SideMenuItem sideMenu)
+            if (e.Info is SideMenuItem sideMenuItem)
             {
-                var menu = sideMenu.Header as MenuItem;
-                var isEnable = IoC.Get<IUserManager>().GetControlIsEnabled(menu.UserRightId, IoC.Get<IUserManager>().CurrentRoleId.Value);
-                this.SwitchToView(menu.Target, isEnable);
-                IView iview;
+                var menuItem = sideMenuItem.Header as MenuItem;
+                var isEnable = IoC.Get<IUserManager>().GetControlIsEnabled(menuItem.UserRightId, IoC.Get<IUserManager>().CurrentRoleId.Value);
+                this.SwitchToView(menuItem.Target, isEnable);
+                IView controlBarView;
                 try
                 {
-                    if (!string.IsNullOrEmpty(menu.ControlBarTarget))
+                    if (!string.IsNullOrEmpty(menuItem.ControlBarTarget))
                     {
-                        iview = IoC.Get<IView>(menu.ControlBarTarget);
+                        controlBarView = IoC.Get<IView>(menuItem.ControlBarTarget);
                     }
                     else if (!string.IsNullOrEmpty(this.SelectedPage.ControlBarTarget))
                     {
-                        iview = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
+                        controlBarView = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
                     }
                     else
                     {
-                        iview = null;
+                        controlBarView = null;
                     }
                 }
                 catch (Exception ex)
@@ -336,9 +336,9 @@ namespace MivaLia.ViewModels
                     ex.Message.LogErrorWrite("MivaLia");
                     var view = IoC.Get<FakeViewModel>();
                     view.ErrorStr = ex.Message;
-                    iview = view;
+                    controlBarView = view;
                 }
-                this.ControlBar = iview;
+                this.ControlBar = controlBarView;
             }
         }
 
@@ -366,25 +366,25 @@ namespace MivaLia.ViewModels
                 {
                     // Slots are matched by Name, so two entries with the same name resolve to the
                     // first one.
-                    var menu = MenuItemList.FirstOrDefault(m => m.Name == button.Content.ToString());
-                    if (menu != null)
+                    var menuItem = MenuItemList.FirstOrDefault(m => m.Name == button.Content.ToString());
+                    if (menuItem != null)
                     {
-                        var isEnable = IoC.Get<IUserManager>().GetControlIsEnabled(menu.UserRightId, IoC.Get<IUserManager>().CurrentRoleId.Value);
-                        this.SwitchToView(menu.Target, isEnable);
-                        IView iview;
+                        var isEnable = IoC.Get<IUserManager>().GetControlIsEnabled(menuItem.UserRightId, IoC.Get<IUserManager>().CurrentRoleId.Value);
+                        this.SwitchToView(menuItem.Target, isEnable);
+                        IView controlBarView;
                         try
                         {
-                            if (!string.IsNullOrEmpty(menu.ControlBarTarget))
+                            if (!string.IsNullOrEmpty(menuItem.ControlBarTarget))
                             {
-                                iview = IoC.Get<IView>(menu.ControlBarTarget);
+                                controlBarView = IoC.Get<IView>(menuItem.ControlBarTarget);
                             }
                             else if (!string.IsNullOrEmpty(this.SelectedPage.ControlBarTarget))
                             {
-                                iview = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
+                                controlBarView = IoC.Get<IView>(this.SelectedPage.ControlBarTarget);
                             }
                             else
                             {
-                                iview = null;
+                                controlBarView = null;
                             }
                         }
                         catch (Exception ex)
@@ -392,9 +392,9 @@ namespace MivaLia.ViewModels
                             ex.Message.LogErrorWrite("MivaLia");
                             var view = IoC.Get<FakeViewModel>();
                             view.ErrorStr = ex.Message;
-                            iview = view;
+                            controlBarView = view;
                         }
-                        this.ControlBar = iview;
+                        this.ControlBar = controlBarView;
                     }
                 }
                 else
@@ -412,16 +412,16 @@ namespace MivaLia.ViewModels
         /// resolved by name from the container. A failed resolve is ignored and ends in the
         /// not-found placeholder, as an empty name does.
         /// </summary>
-        private void SwitchToView(string viewname, bool isEnable=true)
+        private void SwitchToView(string viewName, bool isEnable=true)
         {
-            if (!string.IsNullOrEmpty(viewname))
+            if (!string.IsNullOrEmpty(viewName))
             {
-                var page = this.Items.FirstOrDefault(p => this.GetPageName(p) == viewname);
+                var page = this.Items.FirstOrDefault(p => this.GetPageName(p) == viewName);
                 if (page == null)
                 {
                     try
                     {
-                        page = IoC.Get<IPage>(viewname);
+                        page = IoC.Get<IPage>(viewName);
                     }
                     catch
                     {
@@ -429,21 +429,21 @@ namespace MivaLia.ViewModels
                 }
                 if (page != null)
                 {
-                    var pp = page as IParameterPage;
-                    if (pp != null)
+                    var parameterPage = page as IParameterPage;
+                    if (parameterPage != null)
                     {
-                        if (pp.ParameterHelper != null)
+                        if (parameterPage.ParameterHelper != null)
                         {
                             // ParameterChanged stars this view's menu entries and pages.
                             // ValueAccepted passes false to clear the star again.
                             // The handlers are made once a view name, so detaching removes the
                             // ones attached on an earlier switch.
-                            if (!parameterHandlers.TryGetValue(viewname, out EventHandler[] handlers))
-                                parameterHandlers[viewname] = handlers = new EventHandler[] { (o, e) => ParameterChanged(viewname), (o, e) => ParameterChanged(viewname, false) };
-                            pp.ParameterHelper.ParameterChanged -= handlers[0];
-                            pp.ParameterHelper.ParameterChanged += handlers[0];
-                            pp.ParameterHelper.ValueAccepted -= handlers[1];
-                            pp.ParameterHelper.ValueAccepted += handlers[1];
+                            if (!parameterHandlers.TryGetValue(viewName, out EventHandler[] handlers))
+                                parameterHandlers[viewName] = handlers = new EventHandler[] { (o, e) => ParameterChanged(viewName), (o, e) => ParameterChanged(viewName, false) };
+                            parameterPage.ParameterHelper.ParameterChanged -= handlers[0];
+                            parameterPage.ParameterHelper.ParameterChanged += handlers[0];
+                            parameterPage.ParameterHelper.ValueAccepted -= handlers[1];
+                            parameterPage.ParameterHelper.ValueAccepted += handlers[1];
                         }
                     }
                     // Activation comes before IsEnabled is set; a page whose View is still null is
@@ -465,7 +465,7 @@ namespace MivaLia.ViewModels
             // Also reached with an empty view name; the placeholder reports which view could not
             // be found.
             var fakeViewModel = IoC.Get<FakeViewModel>();
-            fakeViewModel.SetNotFound(viewname);
+            fakeViewModel.SetNotFound(viewName);
             this.ActivateItem(fakeViewModel);
         }
 
@@ -473,9 +473,9 @@ namespace MivaLia.ViewModels
         {
             // The name is read through reflection; a type without a Name property yields an empty
             // string and matches no view name.
-            var name = page.GetType().GetProperty("Name");
-            if (name != null)
-                return name.GetValue(page).ToString();
+            var nameProperty = page.GetType().GetProperty("Name");
+            if (nameProperty != null)
+                return nameProperty.GetValue(page).ToString();
             return string.Empty;
         }
 
@@ -486,13 +486,13 @@ namespace MivaLia.ViewModels
             {
                 foreach (var page in layout.Body.Pages.Children)
                 {
-                    bool pageFlag = false;
+                    bool pageHasStar = false;
 
                     if (page.Target == name)
                     {
                         // The page's own star comes from this event only when the page itself
                         // targets the view. Starred menu items or children below also keep it set.
-                        pageFlag |= value;
+                        pageHasStar |= value;
                     }
 
                     if (page.Menu != null && page.Menu.Items != null)
@@ -519,13 +519,13 @@ namespace MivaLia.ViewModels
                             // a star.
                             if (menu.IsShowStar || menu.Children.Any(c => c.IsShowStar))
                             {
-                                pageFlag = true;
+                                pageHasStar = true;
                             }
                         }
                     }
                     // Every page is rewritten on each call, not only the one that matches the
                     // name.
-                    page.IsShowStar = pageFlag;
+                    page.IsShowStar = pageHasStar;
                 }
             }
         }
