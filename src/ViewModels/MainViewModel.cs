@@ -127,15 +127,15 @@ namespace MivaLia.ViewModels
                 IoC.Get<IEventAggregator>().Publish(new MainViewSelectedPageChangeEvent(SelectedPage.LangName));
             }
         }
-        private BindableCollection<StatusLight> fs;
+        private BindableCollection<StatusLight> statusCollection;
 
         public BindableCollection<StatusLight> StatusCollection
         {
-            get { return fs; }
+            get { return statusCollection; }
             set
             {
-                if (Equals(fs, value)) return;
-                fs = value;
+                if (Equals(statusCollection, value)) return;
+                statusCollection = value;
                 NotifyOfPropertyChange(nameof(StatusCollection));
             }
         }
@@ -310,29 +310,29 @@ namespace MivaLia.ViewModels
             IsToolBoxTopMost = this.CommonInfo.SystemConfig.IsTopMost;
 
 
-            Layout.Layout ly = CommonInfo.Layout;
+            Layout.Layout layout = CommonInfo.Layout;
 
             // With no layout, the header, content, toolboxes and menu are all left unset.
-            if (ly == null) return;
+            if (layout == null) return;
 
             headerViewModel.Parent = this;
             this.HeaderViewModel = headerViewModel;
 
-            List<StatusLight> s = ly.Body?.StatusBar?.Children;
-            if (s != null && s.Count > 0)
+            List<StatusLight> statusLights = layout.Body?.StatusBar?.Children;
+            if (statusLights != null && statusLights.Count > 0)
             {
-                var lg = new BindableCollection<StatusLight>();
-                lg.AddRange(s);
-                StatusCollection = lg;
+                var lights = new BindableCollection<StatusLight>();
+                lights.AddRange(statusLights);
+                StatusCollection = lights;
 
             }
             ActivateItem(contentViewModel);
             Content = contentViewModel;
-            if (ly.Body != null)
+            if (layout.Body != null)
             {
                 try
                 {
-                    if (ly.Body.ToolBox == null)
+                    if (layout.Body.ToolBox == null)
                     {
                         ToolBoxVM = null;
                     }
@@ -341,55 +341,55 @@ namespace MivaLia.ViewModels
 
                         // An empty Target leaves the toolbox unchanged, that is null. A resolve
                         // failure shows a placeholder view instead.
-                        if (!string.IsNullOrEmpty(ly.Body.ToolBox.Target))
+                        if (!string.IsNullOrEmpty(layout.Body.ToolBox.Target))
                         {
-                            ToolBoxVM = IoC.Get<IView>(ly.Body.ToolBox.Target);
+                            ToolBoxVM = IoC.Get<IView>(layout.Body.ToolBox.Target);
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     var fake = IoC.Get<FakeViewModel>();
                     ToolBoxVM = fake;
                 }
             }
-            if (ly.Body != null)
+            if (layout.Body != null)
             {
                 try
                 {
-                    if (ly.Body.LeftToolBox == null)
+                    if (layout.Body.LeftToolBox == null)
                     {
                         LeftToolBoxVM = null;
                     }
                     else
                     {
 
-                        if (!string.IsNullOrEmpty(ly.Body.LeftToolBox.Target))
+                        if (!string.IsNullOrEmpty(layout.Body.LeftToolBox.Target))
                         {
-                            LeftToolBoxVM = IoC.Get<IView>(ly.Body.LeftToolBox.Target);
+                            LeftToolBoxVM = IoC.Get<IView>(layout.Body.LeftToolBox.Target);
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     var fake = IoC.Get<FakeViewModel>();
                     LeftToolBoxVM = fake;
                 }
             }
-            if (ly.Footer != null)
+            if (layout.Footer != null)
             {
                 try
                 {
-                    if (!string.IsNullOrEmpty(ly.Footer.Target))
+                    if (!string.IsNullOrEmpty(layout.Footer.Target))
                     {
-                        FooterViewModel = IoC.Get<IView>(ly.Footer.Target);
+                        FooterViewModel = IoC.Get<IView>(layout.Footer.Target);
                     }
                     else
                     {
                         // A footer that has no target still gets a not-found placeholder, so the
                         // footer area never stays empty when a footer is declared.
                         var notFound = IoC.Get<FakeViewModel>();
-                        notFound.SetNotFound(ly.Footer.Target);
+                        notFound.SetNotFound(layout.Footer.Target);
                         FooterViewModel = notFound;
                     }
                 }
@@ -399,28 +399,28 @@ namespace MivaLia.ViewModels
                     // the placeholder is used.
                     MessageBox.Show(e.Message);
                     var fake = IoC.Get<FakeViewModel>();
-                    fake.SetNotFound(ly.Footer.Target);
+                    fake.SetNotFound(layout.Footer.Target);
                     FooterViewModel = fake;
                 }
             }
-            if (ly.Body != null)
+            if (layout.Body != null)
             {
                 try
                 {
-                    if (ly.Body.ToolBar == null)
+                    if (layout.Body.ToolBar == null)
                     {
                         ToolBarVM = null;
                     }
                     else
                     {
 
-                        if (!string.IsNullOrEmpty(ly.Body.ToolBar.Target))
+                        if (!string.IsNullOrEmpty(layout.Body.ToolBar.Target))
                         {
-                            ToolBarVM = IoC.Get<IView>(ly.Body.ToolBar.Target);
+                            ToolBarVM = IoC.Get<IView>(layout.Body.ToolBar.Target);
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     var fake = IoC.Get<FakeViewModel>();
                     ToolBarVM = fake;
@@ -429,26 +429,26 @@ namespace MivaLia.ViewModels
             // 保證背對背
             router.Main = this;
             this.router = router;
-            List<Page> p = ly.Body?.Pages?.Children;
+            List<Page> pages = layout.Body?.Pages?.Children;
 
 
             // The menu must be built before routing, because Jump looks up pages in MainMenuItems.
-            LayoutMenu(p);
+            LayoutMenu(pages);
             // Menu item paths are made from the page names LayoutMenu has just set.
-            if (p != null) ly.Body.Pages.Init();
+            if (pages != null) layout.Body.Pages.Init();
 
             // A body with no pages has nothing to select or route to.
-            if (p != null && p.Count > 0)
+            if (pages != null && pages.Count > 0)
             {
                 if (string.IsNullOrEmpty(CommonInfo.PageName))
                 {
                     // FirstPage also sets PageName from its own LangName.
-                    FirstPage = SelectedPage = p[0];
+                    FirstPage = SelectedPage = pages[0];
                 }
                 else
                 {
                     // 如果有登入路由登入
-                    FirstPage = p[0];
+                    FirstPage = pages[0];
                     // Page names are translated text. The stored page key is translated first, so
                     // it matches Name values set by LayoutMenu.
                     Jump("/" + CommonInfo.PageName.GetMessage());
@@ -462,73 +462,73 @@ namespace MivaLia.ViewModels
         {
             if (pages != null && pages.Count > 0)
             {
-                var bpages = new BindableCollection<Page>();
-                foreach (var p in pages)
+                var menuPages = new BindableCollection<Page>();
+                foreach (var page in pages)
                 {
                     // Names are rebuilt from LangName on every call, so after a language switch
                     // they follow the new resources.
-                    p.Name = p.LangName.GetMessage();
+                    page.Name = page.LangName.GetMessage();
                     // Only an empty value or "false" in any letter case shows the page. Any other
                     // text, including "0", collapses it.
-                    if (string.IsNullOrEmpty(p.IsHide) || p.IsHide.ToLower() == "false")
+                    if (string.IsNullOrEmpty(page.IsHide) || page.IsHide.ToLower() == "false")
                     {
-                        p.IsVisibility=Visibility.Visible;
+                        page.IsVisibility=Visibility.Visible;
                     }
                     else {
-                        p.IsVisibility = Visibility.Collapsed;
+                        page.IsVisibility = Visibility.Collapsed;
                     }
-                    if (p.Menu != null)
+                    if (page.Menu != null)
                     {
                         var items = new BindableCollection<Core.Layout.MenuItem>();
-                        foreach (var m in p.Menu.Items)
+                        foreach (var item in page.Menu.Items)
                         {
 
-                            m.Name = m.LangName.GetMessage();
-                            foreach (var c in m.Children) c.Name = c.LangName.GetMessage();
-                            items.Add(m);
+                            item.Name = item.LangName.GetMessage();
+                            foreach (var child in item.Children) child.Name = child.LangName.GetMessage();
+                            items.Add(item);
                         }
 
                         // The same items are cleared and added back in their original order after
                         // their names are translated.
-                        p.Menu.Items.Clear();
+                        page.Menu.Items.Clear();
 
                         foreach (var item in items)
                         {
-                            p.Menu.Items.Add(item);
+                            page.Menu.Items.Add(item);
                         }
                          
                     }
-                    bpages.Add(p);
+                    menuPages.Add(page);
 
 
                 }
                 // A null or empty page list leaves the previous menu in place.
-                MainMenuItems = bpages;
+                MainMenuItems = menuPages;
              }
         } 
         public void SetLang(string lang)
         {
-            var lpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language");
-            if (Directory.Exists(lpath))
+            var languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language");
+            if (Directory.Exists(languagePath))
             {
-                DirectoryInfo fds = new DirectoryInfo(lpath);
-                var files = fds.GetFiles();
+                DirectoryInfo languageFolder = new DirectoryInfo(languagePath);
+                var files = languageFolder.GetFiles();
                 foreach (var item in files)
                 {
                     // Every loaded dictionary that came from a language file with this name is
                     // removed, so only one language stays merged.
                     if (item.FullName.Contains("MivaLia"))
                     {
-                        var lange = new ResourceDictionary()
+                        var dictionary = new ResourceDictionary()
                         {
                             Source = new Uri("pack://siteoforigin:,,,/../Language/" +
                          item.Name, UriKind.RelativeOrAbsolute)
                         };
-                        ResourceDictionary rOld = Application.Current.Resources.MergedDictionaries.
-                                                          FirstOrDefault(s => s.Source == lange.Source);
-                        if (rOld != null)
+                        ResourceDictionary loaded = Application.Current.Resources.MergedDictionaries.
+                                                          FirstOrDefault(s => s.Source == dictionary.Source);
+                        if (loaded != null)
                         {
-                            Application.Current.Resources.MergedDictionaries.Remove(rOld);
+                            Application.Current.Resources.MergedDictionaries.Remove(loaded);
                         }
 
                     }
@@ -544,15 +544,15 @@ namespace MivaLia.ViewModels
             // lookups, its strings replace any that remain.
             Application.Current.Resources.MergedDictionaries.Add(resource);
 
-            Layout.Layout ly = CommonInfo.Layout;
+            Layout.Layout layout = CommonInfo.Layout;
 
-            if (ly == null) return;
+            if (layout == null) return;
 
-            List<Page> p = ly.Body?.Pages?.Children;
+            List<Page> pages = layout.Body?.Pages?.Children;
 
             // The menu is rebuilt so page and item names pick up the new language.
-            LayoutMenu(p);
-            if (p != null) ly.Body.Pages.Init();
+            LayoutMenu(pages);
+            if (pages != null) layout.Body.Pages.Init();
         } 
 
 
@@ -590,9 +590,9 @@ namespace MivaLia.ViewModels
             }
             CoverPageView = page;
             // Pages without a control bar clear the bar left over from an earlier cover page.
-            if (page is IHaveControlBar cb)
+            if (page is IHaveControlBar pageWithControlBar)
             {
-                CoverPageControlBar = cb.ControlBar;
+                CoverPageControlBar = pageWithControlBar.ControlBar;
             }
             else
             {
@@ -616,9 +616,9 @@ namespace MivaLia.ViewModels
                 ActivateItem(screen);
             }
             CoverPageView = page;
-            if (page is IHaveControlBar cb)
+            if (page is IHaveControlBar pageWithControlBar)
             {
-                CoverPageControlBar = cb.ControlBar;
+                CoverPageControlBar = pageWithControlBar.ControlBar;
             }
             else
             {
@@ -634,8 +634,8 @@ namespace MivaLia.ViewModels
             Type type = obj.GetType();
             // This checks by name only, across every public member. A property named BeforePush or
             // Pushed would also pass the check, because GetProperty is among the binding flags.
-            bool isExists = type.GetMembers().Any(mi => mi.Name == name);
-            if (isExists)
+            bool exists = type.GetMembers().Any(mi => mi.Name == name);
+            if (exists)
             {
                 try
                 {
@@ -690,14 +690,14 @@ namespace MivaLia.ViewModels
 
                 if (urlRegex.IsMatch(path))
                     {
-                        string[] arr = path.Split(
+                        string[] parts = path.Split(
                             "/".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                     Page page = null;
                     // The path is split on '/' with empty parts dropped. "/A/B" gives ["A","B"].
                     // The first part must equal a page's translated Name.
-                    if (arr.Length > 0)
-                    { page = MainMenuItems.FirstOrDefault(p => p.Name == arr[0]); }
+                    if (parts.Length > 0)
+                    { page = MainMenuItems.FirstOrDefault(p => p.Name == parts[0]); }
 
                     if (page != null)
                         {
@@ -712,20 +712,20 @@ namespace MivaLia.ViewModels
                             // the page but leave the menu selection unchanged.
                             if (page.Menu != null && page.Menu.Items != null && page.Menu.Items.Count() > 0)
                             {
-                                if (arr.Length == 2)
+                                if (parts.Length == 2)
                                 {
-                                    var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == arr[1]);
+                                    var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == parts[1]);
                                     if (childItem != null)
                                     {
                                         page.Menu.SelectedMenuItem = childItem;
                                     }
                                 }
-                                else if (arr.Length == 3)
+                                else if (parts.Length == 3)
                                 {
-                                    var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == arr[1]);
+                                    var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == parts[1]);
                                     if (childItem != null && childItem.Children != null && childItem.Children.Count() > 0)
                                     {
-                                        var childChildItem = childItem.Children.FirstOrDefault(i => i.Name == arr[2]);
+                                        var childChildItem = childItem.Children.FirstOrDefault(i => i.Name == parts[2]);
                                         if (childChildItem != null)
                                         {
                                             page.Menu.SelectedMenuItem = childChildItem;
@@ -740,10 +740,10 @@ namespace MivaLia.ViewModels
                             SelectedPage = page;
                             // The page is activated again after selection, so its activation
                             // handlers also run when the same page is routed to twice.
-                            IPage p = GetPageInstance(SelectedPage.Target);
-                            if (p is Screen pp) // This if means that I can forcibly invoke the ShowDialogView event.
+                            IPage pageInstance = GetPageInstance(SelectedPage.Target);
+                            if (pageInstance is Screen pageScreen) // This if means that I can forcibly invoke the ShowDialogView event.
                             {
-                                pp.TryActivate();
+                                pageScreen.TryActivate();
                             }
                         }
                     }
@@ -767,11 +767,11 @@ namespace MivaLia.ViewModels
             else
             if (urlRegex.IsMatch(path))
             {
-                string[] arr = path.Split(
+                string[] parts = path.Split(
                     "/".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 var page =
-                    MainMenuItems?.FirstOrDefault(p => p.Name == arr[0]);
+                    MainMenuItems?.FirstOrDefault(p => p.Name == parts[0]);
 
                 if (page != null)
                 {
@@ -781,20 +781,20 @@ namespace MivaLia.ViewModels
 
                     if (page.Menu != null && page.Menu.Items != null && page.Menu.Items.Any())
                     {
-                        if (arr.Length == 2)
+                        if (parts.Length == 2)
                         {
-                            var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == arr[1]);
+                            var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == parts[1]);
                             if (childItem != null)
                             {
                                 page.Menu.SelectedMenuItem = childItem;
                             }
                         }
-                        else if (arr.Length == 3)
+                        else if (parts.Length == 3)
                         {
-                            var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == arr[1]);
+                            var childItem = page.Menu.Items.FirstOrDefault(i => i.Name == parts[1]);
                             if (childItem != null && childItem.Children != null && childItem.Children.Any())
                             {
-                                var childChildItem = childItem.Children.FirstOrDefault(i => i.Name == arr[2]);
+                                var childChildItem = childItem.Children.FirstOrDefault(i => i.Name == parts[2]);
                                 if (childChildItem != null)
                                 {
                                     page.Menu.SelectedMenuItem = childChildItem;
@@ -804,14 +804,14 @@ namespace MivaLia.ViewModels
                     }
 
                     SelectedPage = page;
-                    IPage p = GetPageInstance(SelectedPage.Target);
-                    if (p is Screen pp) // This if means that I can forcibly invoke the ShowDialogView event.
+                    IPage pageInstance = GetPageInstance(SelectedPage.Target);
+                    if (pageInstance is Screen pageScreen) // This if means that I can forcibly invoke the ShowDialogView event.
                     {
-                        pp.TryActivate();
+                        pageScreen.TryActivate();
                     }
                     // Here BeforePush runs after the page has already been selected and activated.
                     // PushWithArgs calls it before activation.
-                    InvokeMethod(p, "BeforePush", args);
+                    InvokeMethod(pageInstance, "BeforePush", args);
 
                 }
             }
@@ -900,11 +900,11 @@ namespace MivaLia.ViewModels
             if (IsToolBoxShow)
             {
                 var control = View as System.Windows.Controls.Control;
-                var cc = (popup.Child as System.Windows.Controls.Grid);
+                var panel = (popup.Child as System.Windows.Controls.Grid);
 
                 // This right-aligns the popup with the window. For example, a 1200-wide window and
                 // a 300-wide panel give an offset of 900.
-                popup.HorizontalOffset = control.ActualWidth - cc.ActualWidth;
+                popup.HorizontalOffset = control.ActualWidth - panel.ActualWidth;
             }
         }
         public void ToggleShowToolBox(bool isShow)
@@ -943,12 +943,12 @@ namespace MivaLia.ViewModels
             {
                 // This is true when the event carries no state name. It then makes every state
                 // test pass, so only user rights decide enable and visibility.
-                var onlyDisableStateName = false;
+                var noStateName = false;
                 if (string.IsNullOrEmpty(message.StateName))
                 {
-                    onlyDisableStateName = true;
+                    noStateName = true;
                 }
-                var rights = IoC.Get<MivaLia.Core.Interfaces.IUserManager>().GetCurrentRights();
+                var rights = IoC.Get<IUserManager>().GetCurrentRights();
                 foreach (var page in MainMenuItems)
                 {
                     var enable = true;
@@ -982,20 +982,20 @@ namespace MivaLia.ViewModels
                         // DisabledState "Run;Alarm" with StateName "Alarm" disables the page,
                         // while "Alarm2" does not. An empty StateName leaves only the rights in
                         // force.
-                        page.IsEnabled = enable && (onlyDisableStateName || string.IsNullOrEmpty(page.DisabledState) || !page.DisabledState.Split(';').Contains(message.StateName));
+                        page.IsEnabled = enable && (noStateName || string.IsNullOrEmpty(page.DisabledState) || !page.DisabledState.Split(';').Contains(message.StateName));
                     }
                     if (message.StateType == "Invisible")
                     {
                         // Same rule as the disable check, applied to InvisibleState. Visibility
                         // requires both the rights flag and the state test.
-                        page.IsVisibility = visibility && (onlyDisableStateName || string.IsNullOrEmpty(page.InvisibleState) || !page.InvisibleState.Split(';').Contains(message.StateName)) ? Visibility.Visible : Visibility.Collapsed;
+                        page.IsVisibility = visibility && (noStateName || string.IsNullOrEmpty(page.InvisibleState) || !page.InvisibleState.Split(';').Contains(message.StateName)) ? Visibility.Visible : Visibility.Collapsed;
                     }
 
                     if (page.Menu != null && page.Menu.Items != null)
                     {
-                        foreach (var mi in page.Menu.Items)
+                        foreach (var menuItem in page.Menu.Items)
                         {
-                            LoadMenuItemState(mi, message);
+                            LoadMenuItemState(menuItem, message);
                         }
                     }
                 }
@@ -1008,48 +1008,48 @@ namespace MivaLia.ViewModels
             }
         }
 
-        public void LoadMenuItemState(MivaLia.Core.Layout.MenuItem mi, StateChangedEvent message)
+        public void LoadMenuItemState(MivaLia.Core.Layout.MenuItem menuItem, StateChangedEvent message)
         {
-            var onlyDisableStateName = false;
+            var noStateName = false;
             if (string.IsNullOrEmpty(message.StateName))
             {
-                onlyDisableStateName = true;
+                noStateName = true;
             }
             // The rights are fetched again for every item and every child on each recursive call.
-            var rights = IoC.Get<MivaLia.Core.Interfaces.IUserManager>().GetCurrentRights();
+            var rights = IoC.Get<IUserManager>().GetCurrentRights();
             var enable = true;
             var visibility = true;
-            if (mi.UserRightId != null)
+            if (menuItem.UserRightId != null)
             {
-                if (rights.ContainsKey(mi.UserRightId))
+                if (rights.ContainsKey(menuItem.UserRightId))
                 {
 
                     // Only the visibility part of the rights tuple applies to menu items.
-                    if (rights[mi.UserRightId].Item2.HasValue)
+                    if (rights[menuItem.UserRightId].Item2.HasValue)
                     {
-                        visibility = rights[mi.UserRightId].Item2.Value;
+                        visibility = rights[menuItem.UserRightId].Item2.Value;
                     }
                 }
             }
-            mi.StateEnable = enable;
-            mi.StateVisibility = visibility ? Visibility.Visible : Visibility.Collapsed;
+            menuItem.StateEnable = enable;
+            menuItem.StateVisibility = visibility ? Visibility.Visible : Visibility.Collapsed;
             if (message.StateType == "Disable")
             {
                 // Menu items use the same ';'-separated state rule as pages. StateEnable starts
                 // true here because rights never change an item's enable flag, only its
                 // visibility.
-                mi.StateEnable = enable && (onlyDisableStateName || string.IsNullOrEmpty(mi.DisabledState) || !mi.DisabledState.Split(';').Contains(message.StateName));
+                menuItem.StateEnable = enable && (noStateName || string.IsNullOrEmpty(menuItem.DisabledState) || !menuItem.DisabledState.Split(';').Contains(message.StateName));
             }
             if (message.StateType == "Invisible")
             {
-                mi.StateVisibility = visibility && (onlyDisableStateName || string.IsNullOrEmpty(mi.InvisibleState) || !mi.InvisibleState.Split(';').Contains(message.StateName)) ? Visibility.Visible : Visibility.Collapsed;
+                menuItem.StateVisibility = visibility && (noStateName || string.IsNullOrEmpty(menuItem.InvisibleState) || !menuItem.InvisibleState.Split(';').Contains(message.StateName)) ? Visibility.Visible : Visibility.Collapsed;
             }
 
             // The item's children are updated recursively, so nested menu levels follow the same
             // state event.
-            if (mi.Children != null)
+            if (menuItem.Children != null)
             {
-                foreach (var child in mi.Children)
+                foreach (var child in menuItem.Children)
                 {
                     LoadMenuItemState(child, message);
                 }
