@@ -35,9 +35,9 @@ namespace MivaLia.ViewModels
     [Singleton]
     public class HeaderViewModel : Screen, IHandle<LoginStatusChanged>, IHandle<AdminiMenuStateChangeEvent>, IHandle<UserMenuEvent>, IHandle<StateChangedEvent>, IHandle<LockScreenEvent>, IHandle<DisableSwitchUserEvent>
     {
-        private IWindowManager WindowManager;
+        private IWindowManager windowManager;
         private IUserManager userManager;
-        private IEventAggregator EventAggregator;
+        private IEventAggregator eventAggregator;
         private IRouter router;
         private bool _canMenuUse=true;
 
@@ -294,9 +294,9 @@ namespace MivaLia.ViewModels
 
         public HeaderViewModel(IWindowManager windowManager, IUserManager userManager, IEventAggregator eventAggregator, CommonInfo infos)
         {
-            WindowManager = windowManager;
+            this.windowManager = windowManager;
             this.userManager = userManager;
-            this.EventAggregator = eventAggregator;
+            this.eventAggregator = eventAggregator;
             eventAggregator.Subscribe(this);
             // A role level of zero or below counts as admin. The same test is repeated in the
             // login and user-menu handlers, so change all three together.
@@ -365,7 +365,7 @@ namespace MivaLia.ViewModels
         public void OpenUserManager()
         {
             var vm = IoC.Get<UserManagerViewModel>();
-            WindowManager.ShowDialog(vm);
+            windowManager.ShowDialog(vm);
         }
         public void LockScreen(object sender, MouseButtonEventArgs e)
         {
@@ -373,11 +373,11 @@ namespace MivaLia.ViewModels
             {
                 // Other subscribers hear about the lock before the modal lock dialog opens.
                 // ShowDialog blocks until the screen is unlocked.
-                EventAggregator.PublishOnUIThread(new LockScreenEvent { IsLock = true });
+                eventAggregator.PublishOnUIThread(new LockScreenEvent { IsLock = true });
                 "锁屏操作".LogInfoWrite("MivaLia");
                 var vm = IoC.Get<LockScreenViewModel>();
                 vm.IsLock = true;
-                WindowManager.ShowDialog(vm);
+                windowManager.ShowDialog(vm);
                 // Marks the click handled so it does not bubble further once the lock dialog has
                 // closed.
                 e.Handled = true;
@@ -398,7 +398,7 @@ namespace MivaLia.ViewModels
                         // other non-empty target is used as a route. An empty target does nothing.
                         if (item.Target=="CIMClickEvent")
                         {
-                            EventAggregator.Publish(new CIMClickEvent());
+                            eventAggregator.Publish(new CIMClickEvent());
                             return;
                         }
                         if (!string.IsNullOrEmpty(item.Target))
@@ -422,7 +422,7 @@ namespace MivaLia.ViewModels
                     {
                         if (item.Target == "AlarmClickEvent")
                         {
-                            EventAggregator.Publish(new AlarmClickEvent());
+                            eventAggregator.Publish(new AlarmClickEvent());
                             return;
                         }
                         if (!string.IsNullOrEmpty(item.Target))
@@ -573,11 +573,11 @@ namespace MivaLia.ViewModels
             {
                 isStarting = true;
                 // The current user name is passed as the viewer's command-line argument.
-                Process p = Process.Start(loggerViewerPath, userManager.CurrentUserName);
+                Process process = Process.Start(loggerViewerPath, userManager.CurrentUserName);
                 // EnableRaisingEvents must be set, or Exited never fires and isStarting would
                 // never be reset.
-                p.EnableRaisingEvents = true;
-                p.Exited += (o, e) =>
+                process.EnableRaisingEvents = true;
+                process.Exited += (o, e) =>
                 {
                     // Exited is raised on a thread-pool thread, not on the UI thread.
                     isStarting = false;
@@ -590,7 +590,7 @@ namespace MivaLia.ViewModels
             var vm = IoC.Get<SwitchUserViewModel>();
             if (vm != null)
             {
-                WindowManager.ShowDialog(vm);
+                windowManager.ShowDialog(vm);
             }
         }
 
@@ -620,7 +620,7 @@ namespace MivaLia.ViewModels
         public void OpenConfigManager()
         {
             var vm = IoC.Get<ConfigManagerViewModel>();
-            WindowManager.ShowDialog(vm);
+            windowManager.ShowDialog(vm);
         }
 
         public void Handle(AdminiMenuStateChangeEvent message)
@@ -697,9 +697,9 @@ namespace MivaLia.ViewModels
                 IsShowExit &= IsAdmin;
                 // MenuNameList is enumerated without a null check, so an event with a null list
                 // throws here.
-                foreach (var msg in message.MenuNameList)
+                foreach (var menuName in message.MenuNameList)
                 {
-                    switch (msg)
+                    switch (menuName)
                     {
                         case MenuNameEnum.CanMenuUse:
                             CanMenuUse = message.IsShow;

@@ -38,7 +38,7 @@ namespace MivaLia.ViewModels
 
         public LockScreenViewModel(IEventAggregator eventAggregator)
         {
-            EventAggregator = eventAggregator;
+            this.eventAggregator = eventAggregator;
             // Subscribing is required to receive LockScreenEvent, although Handle does nothing.
             eventAggregator.Subscribe(this);
         }
@@ -51,7 +51,7 @@ namespace MivaLia.ViewModels
             hook.Hook_Start();
         }
 
-        private IEventAggregator EventAggregator;
+        private IEventAggregator eventAggregator;
 
         /// <summary>
         /// If Hook_Clear throws, the window stays open after the unlock event has already been
@@ -60,7 +60,7 @@ namespace MivaLia.ViewModels
         public void UnLock(object o, EventArgs e)
         {
             IsLock = false;
-            EventAggregator.PublishOnUIThread(new LockScreenEvent { IsLock = false });
+            eventAggregator.PublishOnUIThread(new LockScreenEvent { IsLock = false });
             hook.Hook_Clear();
             if (o is UIElement)
             {
