@@ -79,10 +79,10 @@ namespace MivaLia.ViewModels
         public void Confirm()
         {
             // Checks the typed password against the signed-in user, whatever the name field holds.
-            var password = IoC.Get<IUserManager>().CheckPassword(IoC.Get<IUserManager>().CurrentUserName, Password);
-            DialogResult = password;
+            var isCorrect = IoC.Get<IUserManager>().CheckPassword(IoC.Get<IUserManager>().CurrentUserName, Password);
+            DialogResult = isCorrect;
 
-            RequestClose(password);
+            RequestClose(isCorrect);
         }
 
         public void Cancel()

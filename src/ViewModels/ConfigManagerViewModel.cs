@@ -17,7 +17,7 @@ namespace MivaLia.ViewModels
     public class ConfigManagerViewModel : Conductor<Screen>.Collection.OneActive
     {
 
-        public ConfigManagerViewModel(SystemConfigSettingViewModel scvm, IUserManager userManager, IEnumerable<MwModule> modules)
+        public ConfigManagerViewModel(SystemConfigSettingViewModel systemConfigSetting, IUserManager userManager, IEnumerable<MwModule> modules)
         {
 
             DisplayName = LangGet.GetMessage("SystemConfigSettingSystemSetting");
@@ -25,7 +25,7 @@ namespace MivaLia.ViewModels
             // The system settings page is added and activated only for role levels of 0 or below.
             if (userManager.CurrentRoleLevel <= 0)
             {
-                Items.Add(scvm);
+                Items.Add(systemConfigSetting);
             }
 
 
@@ -45,7 +45,7 @@ namespace MivaLia.ViewModels
             }
             if (userManager.CurrentRoleLevel <= 0)
             {
-                ActivateItem(scvm);
+                ActivateItem(systemConfigSetting);
             }
             else
             {
@@ -62,11 +62,9 @@ namespace MivaLia.ViewModels
             // Apply and Cancel act only on the active page, which must expose SaveAndApplyConfig
             // and LoadConfig; they are called at run time, and an active page lacking them throws.
             // With no page at all (no system page and no module settings), nothing is called.
-            object settingVM = ActiveItem;
-
             //mw kernel setting
-            dynamic settingObj = settingVM;
-            settingObj?.SaveAndApplyConfig();
+            dynamic settingVM = ActiveItem;
+            settingVM?.SaveAndApplyConfig();
 
             this.RequestClose();
         }
@@ -74,13 +72,11 @@ namespace MivaLia.ViewModels
         public void Cancel()
         {
 
-            object settingVM = ActiveItem;
-
             //mw kernel setting
-            dynamic settingObj = settingVM;
+            dynamic settingVM = ActiveItem;
             // Cancel reloads the active page from the stored config so unsaved edits are discarded
             // before closing.
-            settingObj?.LoadConfig();
+            settingVM?.LoadConfig();
 
             this.RequestClose();
         }

@@ -64,9 +64,7 @@ namespace MivaLia.ViewModels
         {
             tcs = new TaskCompletionSource<bool>();
 
-            var result = await tcs.Task;
-
-            return result;
+            return await tcs.Task;
         }
     }
 }

@@ -237,7 +237,7 @@ namespace MivaLia.ViewModels
                 {
                     // The delay runs on a worker thread, so VisitorLogin and the IsError change it
                     // makes happen off the UI thread.
-                    Task task = Task.Factory.StartNew(() =>
+                    Task.Factory.StartNew(() =>
                     {
                         System.Threading.Thread.Sleep(400);
                         VisitorLogin();

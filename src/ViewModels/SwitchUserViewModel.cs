@@ -84,11 +84,11 @@ namespace MivaLia.ViewModels
             }
             // Every window other than the root and this dialog is closed before the login attempt,
             // whether or not the login succeeds.
-            foreach (Window w in App.Current.Windows)
+            foreach (Window window in App.Current.Windows)
             {
-                if (w.GetType() != typeof(RootView) && w.GetType() != typeof(SwitchUserView))
+                if (window.GetType() != typeof(RootView) && window.GetType() != typeof(SwitchUserView))
                 {
-                    w.Close();
+                    window.Close();
                 }
             }
             var result = userManager.Login(SelectedUserName, Password);

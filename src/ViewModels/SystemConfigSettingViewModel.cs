@@ -166,7 +166,7 @@ namespace MivaLia.ViewModels
         /// <summary>
         /// Passed to ApplySystemConfig as the previous config.
         /// </summary>
-        SystemConfig orignConfig;
+        SystemConfig originConfig;
 
         bool isFromUI = true;
 
@@ -187,13 +187,13 @@ namespace MivaLia.ViewModels
         public void SaveAndApplyConfig()
         {
             var config = GenerateConfig();
-            projectManager.ApplySystemConfig(orignConfig, config);
+            projectManager.ApplySystemConfig(originConfig, config);
         }
 
         public void LoadConfig()
         {
             var config = projectManager.LoadSystemConfig();
-            orignConfig = config;
+            originConfig = config;
 
             // Recalculation is suppressed while fields are loaded one by one, then done once at
             // the end so DisableAll reflects the full loaded state.
