@@ -11,10 +11,10 @@ namespace MivaLia.Controls
         public int Index { get; set; }
         public IEnumerable<IPoint> Points {get;set;}
 
-        public Triangle(int t, IEnumerable<IPoint> points)
+        public Triangle(int index, IEnumerable<IPoint> points)
         {
             Points = points;
-            Index = t;
+            Index = index;
         }
     }
 }

@@ -72,8 +72,8 @@ namespace MivaLia.Controls
             var rnd = new Random();
             foreach (var t in triangulation)
             {
-                var tmp = new StreamGeometry();
-                using (StreamGeometryContext sgc = tmp.Open())
+                var geometry = new StreamGeometry();
+                using (StreamGeometryContext sgc = geometry.Open())
                 {
                     var p = t.Points.First();
                     sgc.BeginFigure(new System.Windows.Point(p.X, p.Y), true, true);
@@ -81,11 +81,11 @@ namespace MivaLia.Controls
                     sgc.PolyLineTo(pc, true, true);
                 }
 
-                tmp.Freeze();
+                geometry.Freeze();
 
                 // The upper bounds are exclusive, so R falls in 37 to 46.
                 var brush = new SolidColorBrush(new System.Windows.Media.Color { R = (byte)rnd.Next(37, 47), G = (byte)rnd.Next(83, 93), B = (byte)rnd.Next(155, 165), A = 255 });
-                dc.DrawGeometry(brush, new Pen(brush, 1d), tmp);
+                dc.DrawGeometry(brush, new Pen(brush, 1d), geometry);
             }
         }
     }

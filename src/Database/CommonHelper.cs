@@ -24,7 +24,6 @@ namespace MivaLia.Database
             if (dt == null)
                 return list;
 
-            Type modeltype = typeof(T);
             string columnName = "";
             foreach (DataRow row in dt.Rows)
             {

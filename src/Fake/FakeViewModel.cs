@@ -55,9 +55,9 @@ namespace MivaLia.Fake
         /// <summary>
         /// Null or empty gives the "not configured" text; "Alarm" gives "\"Alarm\" Not Found".
         /// </summary>
-        public void SetNotFound(string viewname)
+        public void SetNotFound(string viewName)
         {
-            ErrorStr = string.IsNullOrEmpty(viewname) ? "\"Target\" property is not configured" : $@"""{viewname}"" Not Found";
+            ErrorStr = string.IsNullOrEmpty(viewName) ? "\"Target\" property is not configured" : $@"""{viewName}"" Not Found";
         }
 
     }

@@ -14,9 +14,9 @@ namespace MivaLia.Layout
         /// </summary>
         internal bool Init()
         {
-            foreach (var m in Children)
+            foreach (var page in Children)
             {
-                if (!m.Init())
+                if (!page.Init())
                 { return false; }
             }
 

@@ -59,8 +59,8 @@ namespace MivaLia.UserManager
                 timer = new Timer(1000);
             }
             // Detaching first keeps repeated Start calls from adding the handler twice.
-            timer.Elapsed -= IdleTime;
-            timer.Elapsed += IdleTime;
+            timer.Elapsed -= CheckIdleTime;
+            timer.Elapsed += CheckIdleTime;
             timer.AutoReset = true;
             timer.Enabled = true;
         }
@@ -74,7 +74,7 @@ namespace MivaLia.UserManager
             }
         }
 
-        private void IdleTime (object sender, EventArgs e)
+        private void CheckIdleTime(object sender, EventArgs e)
         {
             if (!GetLastInputInfo(ref mLastInputInfo))
             {
@@ -87,23 +87,23 @@ namespace MivaLia.UserManager
             double idleMinutes = unchecked((uint)Environment.TickCount - mLastInputInfo.dwTime) / 1000.00 / 60.00;
             if (idleMinutes >= AutoLogoutCount)
             {
-                IUserManager service = IoC.Get<IUserManager>();
+                IUserManager userManager = IoC.Get<IUserManager>();
                 // Does nothing when switching user is disabled, so the check repeats every second
                 // while the idle limit is exceeded.
-                if (service.IsEnableSwitchUser)
+                if (userManager.IsEnableSwitchUser)
                 {
                     // The timer raises this on a thread-pool thread; the sign-in's handlers and the
                     // windows belong to the UI thread.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        service.VisitorLogin();
-                        foreach (Window item in Application.Current.Windows)
+                        userManager.VisitorLogin();
+                        foreach (Window window in Application.Current.Windows)
                         {
                             // Every window except the root shell is closed so no extra view stays
                             // open for the guest user.
-                            if (item.GetType() != typeof(MivaLia.Views.RootView))
+                            if (window.GetType() != typeof(MivaLia.Views.RootView))
                             {
-                                item.Close();
+                                window.Close();
                             }
                         }
                     });

@@ -53,7 +53,7 @@ namespace MivaLia.UserManager
                 OnPropertyChanged();
             }
         }
-        #region 0.公开变量
+        #region 公开变量
         private bool isVisitorEnabled = false;
         /// <summary>
         /// 游客account开启
