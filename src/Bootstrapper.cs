@@ -518,12 +518,12 @@ namespace MivaLia
                 if (SelectDataGridRow.IsVisible)
                 {
                     Window window = FindVisualParent<System.Windows.Window>(con)?.FirstOrDefault();
-                    Window window2 = FindVisualParent<System.Windows.Window>(SelectDataGridRow)?.FirstOrDefault();
-                    if (window == null || window2 == null) { return ""; }
+                    Window rowWindow = FindVisualParent<System.Windows.Window>(SelectDataGridRow)?.FirstOrDefault();
+                    if (window == null || rowWindow == null) { return ""; }
                     DataGrid dataGrid = FindVisualParent<DataGrid>(con).FirstOrDefault();//引用表格容器:父级容器，只有选中父级容器的表格才显示日志
-                    DataGrid dataGrid2 = FindVisualParent<DataGrid>(SelectDataGridRow).FirstOrDefault();//表格是选中行的表格容器
-                    if (window != null && window2 != null && window2.Equals(window)//接近选中表格的对象与选中行所在表格是同一个容器
-                        && dataGrid != null && dataGrid2 != null && dataGrid.Equals(dataGrid2))//如果表格对象是统一引用的一个对象,是单独构造的也无法验证
+                    DataGrid rowDataGrid = FindVisualParent<DataGrid>(SelectDataGridRow).FirstOrDefault();//表格是选中行的表格容器
+                    if (window != null && rowWindow != null && rowWindow.Equals(window)//接近选中表格的对象与选中行所在表格是同一个容器
+                        && dataGrid != null && rowDataGrid != null && dataGrid.Equals(rowDataGrid))//如果表格对象是统一引用的一个对象,是单独构造的也无法验证
                     {
                         //验证选中行这个选中对象是否还存活，而且是否选中
                         if (SelectDataGridRow.IsSelected && SelectDataGridRow.IsVisible)
@@ -538,12 +538,12 @@ namespace MivaLia
                 }
                 if (SelectListBoxItem.IsVisible)
                 {
-                    System.Windows.Window windows = FindVisualParent<System.Windows.Window>(con).FirstOrDefault();//引用表格容器:父级容器，只有选中父级容器的表格才显示日志
-                    System.Windows.Window windows2 = FindVisualParent<System.Windows.Window>(SelectListBoxItem).FirstOrDefault();
+                    System.Windows.Window window = FindVisualParent<System.Windows.Window>(con).FirstOrDefault();//引用表格容器:父级容器，只有选中父级容器的表格才显示日志
+                    System.Windows.Window itemWindow = FindVisualParent<System.Windows.Window>(SelectListBoxItem).FirstOrDefault();
                     System.Windows.Controls.ListBox listBox = FindVisualParent<System.Windows.Controls.ListBox>(con).FirstOrDefault();//引用表格容器:父级容器，只有选中父级容器的表格才显示日志
-                    System.Windows.Controls.ListBox listBox2 = FindVisualParent<System.Windows.Controls.ListBox>(SelectListBoxItem).FirstOrDefault();//表格是选中行的表格容器
-                    if (windows != null && windows2 != null && windows2.Equals(windows)//接近选中表格的对象与选中行所在表格是同一个容器
-                        && listBox != null && listBox2 != null && listBox.Equals(listBox2))//如果表格对象是统一引用的一个对象,是单独构造的也无法验证
+                    System.Windows.Controls.ListBox itemListBox = FindVisualParent<System.Windows.Controls.ListBox>(SelectListBoxItem).FirstOrDefault();//表格是选中行的表格容器
+                    if (window != null && itemWindow != null && itemWindow.Equals(window)//接近选中表格的对象与选中行所在表格是同一个容器
+                        && listBox != null && itemListBox != null && listBox.Equals(itemListBox))//如果表格对象是统一引用的一个对象,是单独构造的也无法验证
                     {
                         return " > " + SelectedName;
                     }
